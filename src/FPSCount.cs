@@ -1,0 +1,32 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class FPSCount : MonoBehaviour {
+
+    public Text fpsText;
+
+	float deltaTime = 0.0f;
+
+    void Awake()
+    {
+        DontDestroyOnLoad(transform.gameObject);
+        // The counter survives scene loads, and a different object found under that name is
+        // destroyed.
+        GameObject aux = GameObject.Find("FPSCounter_Fictor");
+        if (aux != gameObject)
+        {
+            Destroy(aux);
+        }
+    }
+
+    // Update is called once per frame
+    void Update () {
+	    // Each frame moves the average 10% toward the new frame time, so at a steady 60 fps it
+	    // settles near 0.0167 s.
+	    deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
+        float msec = deltaTime * 1000.0f;
+        float fps = 1.0f / deltaTime;
+        int thousands = (int) fps;
+        fpsText.text = "FPS: " + thousands + " RAM: " + SystemInfo.graphicsMemorySize;
+	}
+}

@@ -1,0 +1,291 @@
+using UnityEngine;
+using System.Collections;
+using System.Collections.Generic;
+using System;
+using System.Linq;
+using System.Xml.Linq;
+
+/// <summary>
+/// Polls every import once a second; delivery is measured with the local clock (DateTime.Now) from
+/// each purchase date, so arrivals made while the app was closed are handled on the first poll.
+/// </summary>
+public class ImportManager : Singleton<ImportManager> {
+	#region Parts
+	[Serializable]
+	public struct ImportedPart {
+		public DateTime purchasedDate;
+		public TimeSpan deliveryTime;
+		public BaseUpgrade.TYPE upgType;
+		public string carName;
+		public int upgradeLevel;
+		public ImportedPart(DateTime purchased, TimeSpan delivery, string carName, BaseUpgrade.TYPE part, int level) {
+			this.purchasedDate = purchased;
+			this.deliveryTime = delivery;
+			this.carName = carName;
+			this.upgType = part;
+			this.upgradeLevel = level;
+		}
+	}
+	#endregion
+
+	#region Cars
+	[Serializable]
+	public struct ImportedCar {
+		public DateTime purchasedDate;
+		public TimeSpan deliveryTime;
+		public string completeName;
+		public string carName;
+		public CarColor carColor;
+		public ImportedCar(DateTime purchased, TimeSpan delivery, string completeName, string carName, CarColor carColor) {
+			this.purchasedDate = purchased;
+			this.deliveryTime = delivery;
+			this.completeName = completeName;
+			this.carName = carName;
+			this.carColor = carColor;
+		}
+	}
+	#endregion
+
+	private GameObject interfaceCanvas;
+	private List<ImportedCar> _importingCars = new List<ImportedCar>();
+	private int FuelWaitTimeSeconds = 15;
+	
+	void Start () {
+		interfaceCanvas = GameObject.FindWithTag("MainInterfaceCanvas");
+		PersistentValues.Instance.playerData.importingParts = PersistentValues.Instance.playerData.importingParts;
+		_importingCars = PersistentValues.Instance.playerData.importingCars;
+		StartCoroutine(DelayedUpdate());
+	}
+
+	IEnumerator DelayedUpdate() {
+		while(true)
+		{
+			yield return new WaitForSeconds(1f);
+			UpdateTimes();
+		}
+	}
+
+	private void UpdateTimes() {
+		for(int i = 0; i < PersistentValues.Instance.playerData.importingParts.Count; i++){
+			GetTimeFor(PersistentValues.Instance.playerData.importingParts[i]);
+		}
+		for(int i = 0; i < _importingCars.Count; i++){
+			GetTimeFor(_importingCars[i]);
+		}
+		if(PersistentValues.Instance.playerData.fuelAvailable < PersistentValues.Instance.fuelTankLimit)
+			GetFuelTime();
+	}
+
+	#region Register
+	/// <summary>
+	/// Rejects a second order for the same car, part type and level; the purchase date and delivery
+	/// time play no part in the duplicate test.
+	/// </summary>
+	public bool RegisterImport(ImportedPart part){
+		if(PersistentValues.Instance.playerData.importingParts.Exists( c => c.carName == part.carName && c.upgType == part.upgType && c.upgradeLevel == part.upgradeLevel )){
+			return false;
+		}
+		PersistentValues.Instance.playerData.importingParts.Add(part);
+		return true;
+	}
+	/// <summary>
+	/// Removes the first matching entry only and returns true whether or not anything was found.
+	/// </summary>
+	public bool UnRegisterPart(ImportedPart part)
+	{
+		bool found = false;
+		ImportedPart impToDel = new ImportedPart();
+		foreach(ImportedPart imp in PersistentValues.Instance.playerData.importingParts)
+		{
+			if(imp.upgType == part.upgType && imp.upgradeLevel == part.upgradeLevel && imp.carName == part.carName)
+			{
+				found = true;
+				impToDel = imp;
+				break;
+			}
+		}
+		if(found)
+		{
+			PersistentValues.Instance.playerData.importingParts.Remove(impToDel);
+			found = false;
+		}
+		return true;
+	}
+	/// <summary>
+	/// Duplicate test uses struct equality, so the same car bought at a different time or colour
+	/// counts as a new entry.
+	/// </summary>
+	public bool RegisterImport(ImportedCar car){
+		if( PersistentValues.Instance.playerData.importingCars.Contains(car)){
+			return false;
+		}
+
+		PersistentValues.Instance.playerData.importingCars.Add(car);
+		return true;
+	}
+	/// <summary>
+	/// Removing by index inside a forward loop skips the element that slides into the removed slot,
+	/// so two adjacent matches can leave one behind.
+	/// </summary>
+	public bool UnRegisterPart(string carName){
+		for(int i = 0; i < PersistentValues.Instance.playerData.importingCars.Count; i++)
+		{
+			if(PersistentValues.Instance.playerData.importingCars[i].completeName == carName){
+				PersistentValues.Instance.playerData.importingCars.Remove(PersistentValues.Instance.playerData.importingCars[i]);
+			}
+		}
+		for(int i = 0; i < _importingCars.Count; i++)
+		{
+			if(_importingCars[i].completeName == carName){
+				_importingCars.Remove(_importingCars[i]);
+			} 
+		}
+		return true;
+	}
+	#endregion
+
+	#region GetUpdate
+	
+	/// <summary>
+	/// Once delivered, the part is removed from the saved list, the matching car becomes the
+	/// selected car, and the upgrade is written as both purchased and fitted before saving.
+	/// </summary>
+	private void GetTimeFor(ImportedPart part)
+	{
+		TimeSpan timeSpent = DateTime.Now.Subtract(part.purchasedDate);
+		TimeSpan timeLeft;
+		timeLeft = part.deliveryTime.Subtract(timeSpent);	
+		if(timeLeft.TotalSeconds <= 0){
+			PartArrivedNotification(part);
+			PersistentValues.Instance.playerData.importingParts.Remove(part);
+			// Leaves the selection unchanged when no available car matches, so the upgrade then
+			// lands on whichever car was selected.
+			for(int i = 0; i < PersistentValues.Instance.userAvailableCars.Count; i++){
+				if(PersistentValues.Instance.userAvailableCars[i].CarName == part.carName){
+					PersistentValues.Instance.setUserSelectedCar(i);
+				}
+			}
+			PersistentValues.Instance.userSelectedCar.setPurchasedUpgradeStage(part.upgType,part.upgradeLevel);
+			PersistentValues.Instance.userSelectedCar.setFittedUpgrade(part.upgType,part.upgradeLevel);
+			// Mirrors the level into the per-car saved record; part types not listed here are only
+			// applied through the selected car.
+			if(part.upgType == BaseUpgrade.TYPE.BODY){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedBody = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.ENGINE){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedEngine = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.INTAKE){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedIntake = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.NITRO){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedNitro = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.TIRES){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTires = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.TRANSMISION){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTransmition = part.upgradeLevel;
+			}else if(part.upgType == BaseUpgrade.TYPE.TURBO){
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTurbo = part.upgradeLevel;
+			}
+			
+			PersistentValues.Instance.SaveGameData();
+			
+			if(PersistentValues.Instance.tutorialData.isTutorial && !PersistentValues.Instance.tutorialData.boughtUpgrades){
+				PersistentValues.Instance.tutorialData.boughtUpgrades = true;
+			}
+		}				
+	}
+	/// <summary>
+	/// Only the local list is trimmed here; the saved importingCars list keeps the car until
+	/// UnRegisterPart(string) removes it.
+	/// </summary>
+	private void GetTimeFor(ImportedCar car){
+		TimeSpan timeSpent = DateTime.Now.Subtract(car.purchasedDate);
+		TimeSpan timeLeft;
+		
+		timeLeft = car.deliveryTime.Subtract(timeSpent);
+		
+		if(timeLeft.TotalSeconds <= 0){
+			CarArrivedNotification(car);
+			_importingCars.Remove(car);
+		}
+	}
+	public ImportedCar getImportedCarByName(string carName){
+		return PersistentValues.Instance.playerData.importingCars.Find(x => x.completeName.ToString() == carName);
+	}
+	public TimeSpan GetTimeLeft(ImportManager.ImportedCar car){
+		TimeSpan timeSpent = DateTime.Now.Subtract(car.purchasedDate);
+		return car.deliveryTime.Subtract(timeSpent);
+	}
+	public TimeSpan GetTimeLeft(ImportedPart part){
+		TimeSpan timeSpent = DateTime.Now.Subtract(part.purchasedDate);
+		return part.deliveryTime.Subtract(timeSpent);
+	}
+	/// <summary>
+	/// Matches on the part type name only, case-insensitive; with no match the returned struct has
+	/// default fields and a null carName.
+	/// </summary>
+	public ImportedPart getUpgradeByName(string name)
+	{
+		for(int i = 0; i < PersistentValues.Instance.playerData.importingParts.Count; i++){
+			if(PersistentValues.Instance.playerData.importingParts[i].upgType.ToString().ToLower() == name.ToLower() ){
+				return PersistentValues.Instance.playerData.importingParts[i];
+			}
+		}
+		return new ImportedPart();
+	}
+	#endregion
+	
+	/// <summary>
+	/// Attached straight away only when the upgrades menu is open; otherwise the part is queued in
+	/// importedParts for the main menu to pick up.
+	/// </summary>
+	private void PartArrivedNotification (ImportedPart part)
+	{
+		bool showPopup = false;
+		if(interfaceCanvas != null){
+			MenuManager manager = interfaceCanvas.GetComponent<MenuManager>();
+			if(manager != null){
+				if(manager.currentMenu.GetType() == typeof(UpgradesMenuController)){
+					manager.upgradesManager.attachUpgrade(part);
+					showPopup = true;
+				}else if(manager.currentMenu.GetType() == typeof(MainMenuController)) {
+					PersistentValues.Instance.importedParts.Add(part);
+					((MainMenuController)manager.currentMenu).checkImportedPart();
+				}
+			}	
+		}
+		// The main-menu branch already queued the part, so it is queued a second time here.
+		if(!showPopup)
+			PersistentValues.Instance.importedParts.Add(part);
+	}
+	private void CarArrivedNotification (ImportedCar car)
+	{
+		PersistentValues.Instance.importedCars.Add(car);
+	}
+
+	/// <summary>
+	/// Grants one fuel unit per full refill period elapsed, capped at the tank limit. Example: 25
+	/// minutes passed with a 10-minute period gives 2 units and 5 minutes left over.
+	/// </summary>
+	private void GetFuelTime() {
+		DateTime dtime = DateTime.Now;
+		TimeSpan ts = (dtime - PersistentValues.Instance.playerData.fuelSpentTime);
+		int secondsPassed = (int)ts.TotalSeconds;
+		int secondsNeded = (int)ConstantValues.FUEL_REFILL_TIME.TotalSeconds;
+		if(secondsPassed >= secondsNeded){
+			int quotaForFuel = 0;
+			while(secondsPassed >= secondsNeded)
+			{
+				secondsPassed = secondsPassed -secondsNeded;
+				quotaForFuel++;
+			}
+			// AddSeconds returns a new DateTime and the result is not stored, so the leftover
+			// seconds are dropped and the next period starts now.
+			PersistentValues.Instance.playerData.fuelSpentTime = DateTime.Now;
+			if(secondsPassed > 0)
+				PersistentValues.Instance.playerData.fuelSpentTime.AddSeconds(secondsPassed);
+			PersistentValues.Instance.playerData.fuelAvailable = PersistentValues.Instance.playerData.fuelAvailable + quotaForFuel;
+			if(PersistentValues.Instance.playerData.fuelAvailable > PersistentValues.Instance.fuelTankLimit)
+				PersistentValues.Instance.playerData.fuelAvailable = PersistentValues.Instance.fuelTankLimit;
+		}
+	}
+
+}

@@ -1,0 +1,19 @@
+using UnityEngine;
+
+public class Rotate : MonoBehaviour {
+
+	private Vector3 angle;
+
+
+	// Use this for initialization
+	void Start () {
+		angle = transform.eulerAngles;
+	}
+	
+	// Update is called once per frame
+	void Update () {
+		// Turns 100 degrees per second around Y, so 1.5 s adds 150 degrees.
+		angle.y += Time.deltaTime * 100f;
+		transform.eulerAngles = angle;
+	}
+}
