@@ -667,7 +667,7 @@ public class RaceResultsController : MonoBehaviour
                 if (_matchupManager.selectedTier == 1)
                 {
                     
-                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
                     {
                         
                         racePriceAmnt = Singleton<RaceRewards>.Instance.tier1TrainRewards[0];
@@ -685,7 +685,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 2)
                 {
-                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
                     {
                         racePriceAmnt = Singleton<RaceRewards>.Instance.tier2TrainRewards[0];
                     }
@@ -700,7 +700,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 3)
                 {
-                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
                     {
                         racePriceAmnt = Singleton<RaceRewards>.Instance.tier3TrainRewards[0];
                     }
@@ -715,7 +715,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 4)
                 {
-                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
                     {
                         racePriceAmnt = 4250;
                     }
@@ -730,7 +730,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 5)
                 {
-                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+                    if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
                     {
                         racePriceAmnt = 6500;
                     }
@@ -1138,7 +1138,7 @@ public class RaceResultsController : MonoBehaviour
 			if (_matchupManager.selectedTier == 1)
 			{
 				
-				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
 				{
 					
 					racePriceAmnt = Singleton<RaceRewards>.Instance.tier1TrainLoseRewards[0];
@@ -1156,7 +1156,7 @@ public class RaceResultsController : MonoBehaviour
 			}
 			else if (_matchupManager.selectedTier == 2)
 			{
-				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
 				{
 					racePriceAmnt = Singleton<RaceRewards>.Instance.tier2TrainLoseRewards[0];
 				}
@@ -1171,7 +1171,7 @@ public class RaceResultsController : MonoBehaviour
 			}
 			else if (_matchupManager.selectedTier == 3)
 			{
-				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.NORMAL)
+				if (_matchupManager.trainDifficulty == MatchupManager.TrainDifficulty.ROOKIE)
 				{
 					racePriceAmnt = Singleton<RaceRewards>.Instance.tier3TrainLoseRewards[0];
 				}

@@ -274,7 +274,7 @@ public class UpgradesMenuController : Menu {
 	/// </summary>
 	public void BuyWithPremiumMoney(){
 		
-		EventManager.Instance.PostEvent( "DefaultClick" );
+		Fabric.EventManager.Instance.PostEvent( "DefaultClick" );
 		
 		_purchasedWithPremium = true;
 		
@@ -292,7 +292,7 @@ public class UpgradesMenuController : Menu {
 	/// </summary>
 	public void BuyWithNormalMoney(){
 		
-		EventManager.Instance.PostEvent( "DefaultClick" );
+		Fabric.EventManager.Instance.PostEvent( "DefaultClick" );
 		
 		_purchasedWithPremium = false;
 		
@@ -336,7 +336,7 @@ public class UpgradesMenuController : Menu {
 			showDeliverNowPopup();
 		}
 		else{
-			EventManager.Instance.PostEvent( "BuyUpgradeClick" );
+			Fabric.EventManager.Instance.PostEvent( "BuyUpgradeClick" );
 			
 			_userSelectedCar.setPurchasedUpgradeStage(selectedUpgrade, _selectedUpgradeStage);
 			
@@ -422,7 +422,7 @@ public class UpgradesMenuController : Menu {
 	/// </summary>
 	void partImported(){
 		
-		EventManager.Instance.PostEvent( "BuyUpgradeClick" );
+		Fabric.EventManager.Instance.PostEvent( "BuyUpgradeClick" );
 		
 		_persistentValues.increasePlayerPremiumGold(-_userSelectedCar.Upgrade_values.getUpgrades(selectedUpgrade)[_selectedUpgradeStage].ImportCost);
 		TimeSpan importDelivery = new TimeSpan(_userSelectedCar.Upgrade_values.getUpgrades(selectedUpgrade)[_selectedUpgradeStage].DaysToImport,
@@ -600,7 +600,7 @@ public class UpgradesMenuController : Menu {
 	public void selectUpgradeCategory(Sprite partType){
 		SelectedPartAvatar.sprite = partType;
 
-		EventManager.Instance.PostEvent( "DefaultClick" );
+		Fabric.EventManager.Instance.PostEvent( "DefaultClick" );
 
 		_partName = partType.name.ToLower();
 
