@@ -95,10 +95,7 @@ public static class Commands
 					Host.Pause(false);
 					break;
 				default:
-					// A bare object name clicks it.
-					Click(line);
-					Frame();
-					break;
+					throw new ArgumentException("unknown command (click, call, wait, show, set, pause, resume, quit)");
 			}
 		}
 		catch (Exception e)
@@ -198,8 +195,12 @@ public static class Commands
 		if (Matches(spec).Count > 0) go = Resolve(spec, control);
 		else
 		{
+			// "Tier 1/GO RACE": a label reading GO RACE below Tier 1.
+			string[] parts = spec.Split('/');
+			string caption = parts[parts.Length - 1];
 			go = Host.AllObjects.Where(o => o != null && o.activeInHierarchy && o.GetComponent<Text>() != null
-					&& string.Equals(o.GetComponent<Text>().text, spec, StringComparison.OrdinalIgnoreCase))
+					&& string.Equals(o.GetComponent<Text>().text, caption, StringComparison.OrdinalIgnoreCase)
+					&& PathMatches(o, parts.Take(parts.Length - 1).Concat(new[] { o.name }).ToArray()))
 				.Select(o => Above(o, control)).FirstOrDefault(o => o != null);
 			if (go == null) throw new ArgumentException("no active object or button label \"" + spec + "\"");
 		}
@@ -385,7 +386,7 @@ public static class Commands
 		List<string> menus = new List<string>();
 		foreach (GameObject o in live)
 			foreach (Menu m in o.GetComponents<Menu>())
-				menus.Add(o.name + " (" + m.GetType().Name + (m.IsOpen ? "" : ", not open") + ")");
+				menus.Add(o.name + " (" + m.GetType().Name + (m.animator == null || m.IsOpen ? "" : ", not open") + ")");
 		sb.AppendLine("menus: " + (menus.Count == 0 ? "none" : string.Join(", ", menus)));
 		foreach (GameObject o in live)
 		{

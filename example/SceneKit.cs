@@ -80,6 +80,14 @@ public static class SceneKit
 		return go.Add<T>();
 	}
 
+	/// <summary>A menu that code shows with SetActive alone: without an Animator, Menu leaves its canvas group as it is.</summary>
+	public static T PopupMenu<T>(GameObject root, string path) where T : Component
+	{
+		GameObject go = Obj(path, root);
+		go.Add<CanvasGroup>();
+		return go.Add<T>();
+	}
+
 	public static Text Label(GameObject root, string path, string text = "")
 	{
 		Text t = Comp<Text>(root, path);

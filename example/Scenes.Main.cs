@@ -64,7 +64,8 @@ public static partial class Scenes
 		mm.CarDealer_ShowRoom = dealer3d;
 		mm.spawner = spawner;
 
-		// Shared popups first: confirmations, stores, modal window.
+		// Shared popups first: confirmations, stores, modal window. Menus that code shows with
+		// SetActive alone (stores, import popups) have no Animator, or Menu would keep them locked.
 		ConfirmPurchase premiumConfirm = Confirm(canvas, "Premium Purchase Confirm");
 		ConfirmPurchase standardConfirm = Confirm(canvas, "Standard Purchase Confirm");
 		GameObject cashStore = Store<BuyCashStoreController>(canvas, "Cash Store");
@@ -129,11 +130,11 @@ public static partial class Scenes
 		AnimatedCrewRaceMenu[] crews = new AnimatedCrewRaceMenu[3];
 		for (int t = 1; t <= 3; t++) crews[t - 1] = Menu<AnimatedCrewRaceMenu>(canvas, "Crew Race Tier " + t);
 		FuelPopup fuelPopup = Menu<FuelPopup>(canvas, "Fuel Popup");
-		ImportedPopup carImport = Menu<ImportedPopup>(canvas, "Car Import Popup");
-		ImportedPopup partImport = Menu<ImportedPopup>(canvas, "Part Import Popup");
-		ImportedCarArrivedPopup carArrived = Menu<ImportedCarArrivedPopup>(canvas, "Car Arrived Popup");
-		ImportedPartPopup partArrived = Menu<ImportedPartPopup>(canvas, "Part Arrived Popup");
-		NewAffordableUpgradePopup affordable = Menu<NewAffordableUpgradePopup>(canvas, "Affordable Upgrade Popup");
+		ImportedPopup carImport = PopupMenu<ImportedPopup>(canvas, "Car Import Popup");
+		ImportedPopup partImport = PopupMenu<ImportedPopup>(canvas, "Part Import Popup");
+		ImportedCarArrivedPopup carArrived = PopupMenu<ImportedCarArrivedPopup>(canvas, "Car Arrived Popup");
+		ImportedPartPopup partArrived = PopupMenu<ImportedPartPopup>(canvas, "Part Arrived Popup");
+		NewAffordableUpgradePopup affordable = PopupMenu<NewAffordableUpgradePopup>(canvas, "Affordable Upgrade Popup");
 
 		mm.SplashScreen = splash;
 		mm.MainMenu = main;
@@ -237,6 +238,10 @@ public static partial class Scenes
 		Leave = c => c is HorizontalScrollSnap || c is SnapListener || c is DecalButton;
 		foreach (MonoBehaviour c in Host.AllObjects.Where(o => o != null && !existing.Contains(o)).SelectMany(o => o.GetComponents<MonoBehaviour>()).ToList())
 			if (c.GetType().Assembly == typeof(Menu).Assembly && !Leave(c)) Autowire(c);
+
+		// Environment downloads and the small scene behaviours (Scenes.Extras), fully set there.
+		AddDownloads(canvas);
+		AddBehaviours(canvas);
 	}
 
 	static ConfirmPurchase Confirm(GameObject canvas, string name)
@@ -251,7 +256,7 @@ public static partial class Scenes
 
 	static GameObject Store<T>(GameObject canvas, string name) where T : Menu
 	{
-		T store = Menu<T>(canvas, name);
+		T store = PopupMenu<T>(canvas, name);
 		Set(store, "initialPanel", Obj("Initial Panel", store.gameObject));
 		Set(store, "advancedPanel", Obj("Advanced Panel", store.gameObject));
 		Label(store.gameObject, "Advanced Panel/Text", "The store is not available here.");

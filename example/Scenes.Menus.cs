@@ -53,6 +53,9 @@ public static partial class Scenes
 		Set(decals, "decalBuyPremiumPanel", gold);
 		Set(decals, "decalBonusPanel", bonus);
 		Set(decals, "raceBonusLabel", Label(bonus, "Bonus"));
+		normal.SetActive(false);
+		gold.SetActive(false);
+		bonus.SetActive(false);
 		Set(decals, "_spawner", spawner);
 		HorizontalScrollSnap snap = Comp<HorizontalScrollSnap>(go, "Decals");
 		Set(decals, "snap", snap);
@@ -191,7 +194,8 @@ public static partial class Scenes
 			string type = mode[1];
 			Button(go, mode[0], mode[2], () => race.setRaceType(type)).gameObject.Add<Animator>();
 		}
-		Comp<Slider>(go, "Crew Race/Slider");
+		// Bosses beaten (5) plus wins over the leader (3).
+		Comp<Slider>(go, "Crew Race/Slider").maxValue = 8;
 		Comp<Slider>(go, "Mission Race/Slider");
 		Localised(go, "Wrong Car", "race.wrongCarTier").gameObject.Add<WrongCarTextController>();
 		if (tier > 1) Label(go, "Tier Locked", "LOCKED").gameObject.Add<TapBlocker>().covered = go.Add<CanvasGroup>();
@@ -211,7 +215,7 @@ public static partial class Scenes
 		Label(race.comeBackTomorrow, "Text", "No more daily races today. Come back tomorrow!");
 
 		race.trainPanel = Obj("Train Panel", right);
-		race.trainDifficultySlider = Comp<Slider>(race.trainPanel, "Difficulty Slider");
+		race.trainDifficultySlider = Difficulty(race.trainPanel);
 		race.trainDifficultyFill = Comp<Image>(race.trainPanel, "Difficulty Slider/Fill");
 		Toggle rookie = null, advanced = null, pro = null;
 		rookie = Toggle(race.trainPanel, "Category Group/Rookie", true, on => Category(race, rookie, advanced, pro));
@@ -223,15 +227,24 @@ public static partial class Scenes
 		race.T1ExpertToggle = pro;
 
 		race.ladderPanel = Obj("Ladder Panel", right);
-		race.ladderDifficultySlider = Comp<Slider>(race.ladderPanel, "Difficulty Slider");
+		race.ladderDifficultySlider = Difficulty(race.ladderPanel);
 		race.ladderDifficultyFill = Comp<Image>(race.ladderPanel, "Difficulty Slider/Fill");
 		race.ladderProgressSlider = Comp<Slider>(race.ladderPanel, "Progress Slider");
 		race.dailyPanel = Obj("Daily Panel", right);
-		race.dailyDifficultySlider = Comp<Slider>(race.dailyPanel, "Difficulty Slider");
+		race.dailyDifficultySlider = Difficulty(race.dailyPanel);
 		race.dailyDifficultyFill = Comp<Image>(race.dailyPanel, "Difficulty Slider/Fill");
 		race.crewPanel = Obj("Crew Panel", right);
-		race.crewDifficultySlider = Comp<Slider>(race.crewPanel, "Difficulty Slider");
+		race.crewDifficultySlider = Difficulty(race.crewPanel);
 		race.crewDifficultyFill = Comp<Image>(race.crewPanel, "Difficulty Slider/Fill");
+	}
+
+	/// <summary>A difficulty bar: Matcher's levels 1 to 4.</summary>
+	static Slider Difficulty(GameObject panel)
+	{
+		Slider bar = Comp<Slider>(panel, "Difficulty Slider");
+		bar.minValue = 1;
+		bar.maxValue = 4;
+		return bar;
 	}
 
 	/// <summary>A toggle group of the train difficulties: the one switched on turns the others off.</summary>
@@ -365,15 +378,21 @@ public static partial class Scenes
 		picker.Manager = mm;
 		picker.CarDealer = room;
 		picker.carSpawn = spawner;
+		// Tier pages, whose listener starts the picker on tier 1; each car button stands on its tier's page.
+		SnapListener pages = Obj("Tiers", picker.gameObject).Add<SnapListener>();
+		pages.snap = pages.gameObject.Add<HorizontalScrollSnap>();
+		pages.snap.Screens = 3;
+		pages.carDealerController = picker;
 		for (int t = 1; t <= 3; t++)
 		{
 			int tier = t;
-			Button(picker.gameObject, "Tier " + t, "TIER " + t, () => picker.setTier(tier));
+			pages.ButtonsList.Add(Button(pages.gameObject, "Tier " + t, "TIER " + t, () => picker.setTier(tier)));
 		}
 		foreach (ScriptableCar car in Resources.LoadAll<ScriptableCar>("Cars/standard"))
 		{
 			string name = car.CarName;
-			Button(picker.gameObject, "Cars/" + name, name, () => picker.setCarName(name));
+			int tier = car.Tier;
+			Button(picker.gameObject, "Cars/" + name, name, () => { picker.setTier(tier); picker.setCarName(name); });
 		}
 
 		GameObject r = room.gameObject;

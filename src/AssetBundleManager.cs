@@ -104,10 +104,10 @@ public class AssetBundleManager : MonoBehaviour {
 	/// <param name="pack">Pack settings.</param>
 	/// <param name="index">Index.</param>
 	public IEnumerator LoadSpritePackAssetBundle(SpritePack pack, int index){
-		// On a cache hit this yields the cached sprite and then true, with no download.
+		// On a cache hit this yields the cached sprite, with no download. It is the last value, as
+		// after a download, because LoadSprites reads the last value as the sprite.
 		if (myCache.SpriteCache [index] != null) {
 			yield return myCache.SpriteCache[index];
-			yield return true;
 			yield break;
 		}
 		SetDownloadingFiles(true);
@@ -151,7 +151,6 @@ public class AssetBundleManager : MonoBehaviour {
 	public IEnumerator LoadCubeMapAssetBundle(CubeMapPack pack, int index){
 		if (myCache.CubeMapCache [index] != null) {
 			yield return myCache.CubeMapCache[index];
-			yield return true;
 			yield break;
 		}
 		SetDownloadingFiles(true);
