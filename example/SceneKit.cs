@@ -15,11 +15,17 @@ public static class SceneKit
 {
 	const BindingFlags Inst = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
-	/// <summary>The object at "a/b/c" below root (scene root when null); missing parts are created.</summary>
+	/// <summary>
+	/// The object at "a/b/c" below root, missing parts created. With no root, a one-part path is a new
+	/// scene root, and the first part of a longer path names an existing root when there is one.
+	/// </summary>
 	public static GameObject Obj(string path, GameObject root = null, bool ui = true)
 	{
 		GameObject cur = root;
-		foreach (string part in path.Split('/'))
+		string[] parts = path.Split('/');
+		if (cur == null && parts.Length > 1)
+			cur = Host.AllObjects.LastOrDefault(o => o != null && o.name == parts[0] && o.transform.parent == null);
+		foreach (string part in cur != null && root == null ? parts.Skip(1) : parts)
 		{
 			GameObject next = cur == null ? null : ChildNamed(cur, part);
 			if (next == null)

@@ -109,7 +109,7 @@ public static partial class Scenes
 		LoadAssetBundleTexture[] banners = new LoadAssetBundleTexture[3];
 		for (int i = 0; i < 3; i++)
 		{
-			banners[i] = Comp<LoadAssetBundleTexture>(root, "Tier Banners/Tier " + (i + 1));
+			banners[i] = Comp<LoadAssetBundleTexture>(root, "Tier Banners/Tier " + (i + 1) + " Banner");
 			banners[i].image = banners[i].gameObject.Add<Image>();
 			banners[i].index = i;
 		}
@@ -217,7 +217,7 @@ public static partial class Scenes
 		// UI helpers: a volume slider with its percentage, a keypad (shown by a toggle) that
 		// types, a guide button, a notice brought to front, a draggable icon, a round button.
 		GameObject ui = Obj("Extras", root);
-		ShowSliderValue percent = Label(ui, "Volume/Value", "0%").gameObject.Add<ShowSliderValue>();
+		ShowSliderValue percent = Label(ui, "Volume/Percent", "0%").gameObject.Add<ShowSliderValue>();
 		Comp<Slider>(ui, "Volume").onValueChanged.AddListener(percent.UpdateLabel);
 		AppendCharacter typer = Comp<AppendCharacter>(ui, "Keypad");
 		typer.text = Label(ui, "Keypad/Typed");

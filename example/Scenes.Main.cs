@@ -136,7 +136,6 @@ public static partial class Scenes
 		ImportedPartPopup partArrived = PopupMenu<ImportedPartPopup>(canvas, "Part Arrived Popup");
 		NewAffordableUpgradePopup affordable = PopupMenu<NewAffordableUpgradePopup>(canvas, "Affordable Upgrade Popup");
 
-		mm.SplashScreen = splash;
 		mm.MainMenu = main;
 		mm.TieredRaceMenu = tiers;
 		mm.UpgradesMenu = upgrades;
@@ -167,7 +166,7 @@ public static partial class Scenes
 		Button(main.gameObject, "Customize", "CUSTOMIZE", () => mm.ShowMenu(customize));
 		Button(main.gameObject, "Car Dealer Button", "CAR DEALER", () => mm.GoToCarDealerShowRoom(1));
 		Button(main.gameObject, "Dealer Selector Button", "SHOWROOM", () => mm.ShowMenu(selector));
-		Button(main.gameObject, "Daily Rewards Button", "DAILY REWARDS", () => mm.ShowMenu(daily));
+		Button(main.gameObject, "Daily Rewards Button", "DAILY REWARDS", mm.GoToTierMenuAndDailyRewards);
 
 		// Customize, paint, decals.
 		Button(customize.gameObject, "Paint", "PAINT", () => mm.ShowMenu(paint));
@@ -185,8 +184,6 @@ public static partial class Scenes
 		// Popups.
 		BuildImportPopup(carImport, premiumConfirm, goldStore);
 		BuildImportPopup(partImport, premiumConfirm, goldStore);
-		dealer.carImportPopUp = carImport.gameObject;
-		dealer.importCarPopup = carImport;
 
 		carArrived.textContent = Localised(carArrived.gameObject, "Text", "import.carArrived");
 		Set(carArrived, "_manager", mm);
@@ -231,7 +228,7 @@ public static partial class Scenes
 		unlocked.closeButton = Button(unlocked.gameObject, "Close", "OK");
 		tiers.tierUnlockedPopup = unlocked;
 
-		BuildTutorial(tutorial, canvas, mm, dealer);
+		BuildTutorial(tutorial, mm, dealer);
 
 		// Everything the code reads and the builder did not set gets a named child; not the snaps,
 		// snap listeners and decal buttons, whose unset references are set by code or mean "none".

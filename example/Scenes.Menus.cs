@@ -280,6 +280,8 @@ public static partial class Scenes
 	{
 		GameObject go = dealer.gameObject;
 		dealer.HidesGarage = true;
+		dealer.importCarPopup = import;
+		dealer.carImportPopUp = import.gameObject;
 		dealer.premiumPurchasePopup = premium;
 		dealer.standarPurchasePopup = standard;
 		dealer.purchaseSoftPopup = cashStore;
@@ -438,7 +440,7 @@ public static partial class Scenes
 		{
 			Set(classic, stat + "Amnt", Label(c3, "Stats/" + stat + "/Amount"));
 			Slider bar = Comp<Slider>(c3, "Stats/" + stat + "/Bar");
-			bar.maxValue = 5000;
+			bar.maxValue = 1000000;
 			Set(classic, stat + "Bar", bar);
 		}
 		classic.BuyPanel = Obj("Buy Panel", c3);
@@ -481,7 +483,7 @@ public static partial class Scenes
 	/// The tutorial's popups, by id, each with a close button; 7 and 8 (the first car's import)
 	/// deliver the car at once, the tutorial's free delivery.
 	/// </summary>
-	static void BuildTutorial(TutorialManager tutorial, GameObject canvas, MenuManager mm, CarDealerShoowRoom dealer)
+	static void BuildTutorial(TutorialManager tutorial, MenuManager mm, CarDealerShoowRoom dealer)
 	{
 		GameObject go = tutorial.gameObject;
 		List<Button> closers = new List<Button>();

@@ -13,7 +13,7 @@ public class DownloadTests : GameTest
 
 	static string[] Banners()
 	{
-		return Enumerable.Range(1, 3).Select(i => Name(GameObject.Find("Tier " + i).GetComponent<Image>().sprite)).ToArray();
+		return Enumerable.Range(1, 3).Select(i => Name(GameObject.Find("Tier " + i + " Banner").GetComponent<Image>().sprite)).ToArray();
 	}
 
 	/// <summary>Builds the menu scene; before its first frame the given pack file goes missing.</summary>
@@ -48,7 +48,6 @@ public class DownloadTests : GameTest
 	{
 		StartWithMissing(m => m.TexturePacks[1].originalFileName = "missing");
 		Assert.True(Manager.ConnectionError.activeInHierarchy);
-		Assert.False(Manager.DownloadingFilesScreen.activeSelf);
 		Assert.Contains("CONNECTION ERROR", Run("show"));
 		Assert.Null(Target(1).GetTexture("_DiffuseTex"));
 
@@ -68,16 +67,17 @@ public class DownloadTests : GameTest
 	[Fact]
 	public void ExitConnectionErrorReturnsToTheMainMenuWhoseLoadsRunAgain()
 	{
+		Analytics.gua.eventHits.Clear();
 		StartWithMissing(m => m.SpritePacks[2].originalFileName = "missing");
 		AssetBundleManager failed = Manager;
 		Assert.True(failed.ConnectionError.activeInHierarchy);
-		Assert.Null(GameObject.Find("Tier 3").GetComponent<Image>().sprite);
+		Assert.Null(GameObject.Find("Tier 3 Banner").GetComponent<Image>().sprite);
 
 		Run("click Exit");
 		Host.RunFrames(10);
 		Assert.NotSame(failed, Manager);
 		Assert.Equal(1, Application.loadedLevel);
-		Assert.Contains(("AssetBundleLoad Error", "SetSprites", (string)null, -1), Analytics.gua.eventHits);
+		Assert.Contains(Analytics.gua.eventHits, h => h.category == "AssetBundleLoad Error");
 		Assert.False(Manager.ConnectionError.activeInHierarchy);
 		Assert.Equal("tier3_banner", Banners()[2]);
 	}

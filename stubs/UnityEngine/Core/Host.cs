@@ -123,7 +123,7 @@ namespace UnityEngine
 		const double Eps = 1e-5;
 
 		/// <summary>
-		/// One frame: clock, animators, Start, Update, Invoke, coroutines, OnGUI; at its end the due
+		/// One frame: clock, Start, Update, Invoke, coroutines, animators, OnGUI; at its end the due
 		/// Destroys, then a requested level load.
 		/// </summary>
 		internal static void Frame()
@@ -132,8 +132,6 @@ namespace UnityEngine
 			if (pendingLoad == null) isLoading = false;
 			deltaTime = Host.FrameTime * timeScale;
 			time += deltaTime;
-			foreach (var b in behaviours.ToArray())
-				if (b is Animator && b.isActiveAndEnabled) ((Animator)b).Step();
 			var list = behaviours.ToArray();
 			foreach (var b in list)
 			{
@@ -150,6 +148,8 @@ namespace UnityEngine
 			foreach (var co in coroutines.ToArray())
 				if (!co.m_Done && co.m_Frame != frame && Ready(co)) Step(co);
 			coroutines.RemoveAll(c => c.m_Done);
+			foreach (var b in behaviours.ToArray())
+				if (b is Animator && b.isActiveAndEnabled) ((Animator)b).Step();
 			foreach (var b in behaviours.ToArray())
 				if (b is MonoBehaviour && ((MonoBehaviour)b).m_Started && b.isActiveAndEnabled) Send((MonoBehaviour)b, "OnGUI");
 			foreach (var d in destroys.ToArray())
