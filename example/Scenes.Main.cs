@@ -87,8 +87,10 @@ public static partial class Scenes
 		mm.WatchAdFuelPopUp = watchAd;
 
 		GameObject options = Popup(canvas, "Options");
-		Toggle(options, "Mute Music", false, on => bgm.MuteAudio(on));
-		Toggle(options, "Mute Sounds", false, on => sounds.MuteAudio(on));
+		// The toggles show the mute choice kept from an earlier load of this scene.
+		PersistentValues kept = UnityEngine.Object.FindObjectOfType<PersistentValues>();
+		Toggle(options, "Mute Music", kept != null && kept.isBGMMuted, on => bgm.MuteAudio(on));
+		Toggle(options, "Mute Sounds", kept != null && kept.isSoundMuted, on => sounds.MuteAudio(on));
 		Button(options, "Close", "CLOSE", mm.hideOptions);
 		mm.OptionsMenu = options;
 

@@ -25,12 +25,12 @@ public class ImportedCarArrivedPopup : Menu {
 	}
 	
 	/// <summary>
-	/// Flags the showroom to rebuild before opening the garage, so the new car is listed.
+	/// Flags the showroom to rebuild before opening the garage, so the new car is listed. The car
+	/// was already added by MainMenuController before this popup showed.
 	/// </summary>
 	public void yesAction(){
 		this.gameObject.SetActive(false);
 		_showRoom.needToReinit = true;
-		_garage.newCarArrived(_car);
 		_manager.GoToGarage();
 	}
 	

@@ -52,6 +52,10 @@ public class Menu : MonoBehaviour
 
             if (_animator)
                 _animator.SetBool ("IsOpen", value);
+            // A menu closed and switched off at once (the GoTo methods) never reaches an Update
+            // with IsOpen false, so closing here re-arms OnMenuActivated for its next opening.
+            if (!value)
+                isActive = false;
 		}
     }
 

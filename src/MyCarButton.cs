@@ -46,13 +46,16 @@ public class MyCarButton : MonoBehaviour {
 		ScriptableCar userAvailableCar = Singleton<PersistentValues>.Instance.userAvailableCars.Find (x => x.CarName == carName);
 		if(userAvailableCar != null) {
 			
-			// Runs only for cars the player owns; a missing image file throws here rather than
-			// falling back to a mark sprite.
-			byte[] fileData = File.ReadAllBytes(Application.persistentDataPath + "/" + CarNameField.text +".png");
-			Texture2D tex = new Texture2D(256, 128);
-			tex.LoadImage (fileData);
-			
-			Sprite carSprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0, 0));
+			// Runs only for cars the player owns. A car never shown on the garage spot (an imported
+			// car that arrived) has no image file yet and falls back to its mark sprite.
+			Sprite carSprite = null;
+			string imagePath = Application.persistentDataPath + "/" + CarNameField.text +".png";
+			if (File.Exists(imagePath)) {
+				byte[] fileData = File.ReadAllBytes(imagePath);
+				Texture2D tex = new Texture2D(256, 128);
+				tex.LoadImage (fileData);
+				carSprite = Sprite.Create (tex, new Rect (0, 0, tex.width, tex.height), new Vector2 (0, 0));
+			}
 			if(carSprite == null){
 			carImage.overrideSprite = marks[carMark];
 			}else{

@@ -5,13 +5,19 @@ using UnityEngine.UI;
 /// Car stats panel. The front sliders and labels show the car's power, grip, weight and gearbox with
 /// its fitted upgrades; the back sliders preview one part at a candidate stage (UpgradesMenu). A
 /// stat goes onto its slider as INITIAL_VALUE + stat * VALUEMAGNIFICATION, over 0..MAXVALUE (power:
-/// over the tier's POWER_SLIDER range), mapped onto the slider's own min..max.
+/// counted in tens, over the tier's POWER_SLIDER range), mapped onto the slider's own min..max.
 /// </summary>
 public class statsPanelController : MonoBehaviour {
 
 	public Slider powerSlider, gripSlider, weightSlider, gearboxSlider;
 	public Slider powerBackSlider, gripBackSlider, weightBackSlider, gearboxBackSlider;
 	public Text powerLabel, gripLabel, weightLabel, gearboxLabel;
+
+	/// <summary>
+	/// Car_Stats_Calcs gives power in hundreds (tier 1 cars about 340-390, tier 3 about 620-820);
+	/// the POWER_SLIDER ranges (15-70, 30-80, 40-95) hold it in tens.
+	/// </summary>
+	private const float POWER_SLIDER_UNIT = 10f;
 
 	private static MathVeltenix.RoundCriteria ROUND { get { return ConstantValues.STATSPANEL_ROUND_CRITERIA; } }
 
@@ -86,7 +92,7 @@ public class statsPanelController : MonoBehaviour {
 			min = ConstantValues.POWER_SLIDER_TIER3_MIN;
 			max = ConstantValues.POWER_SLIDER_TIER3_MAX;
 		}
-		float value = ConstantValues.UPGRADE_STAGE_POWER_INITIAL_VALUE + power * ConstantValues.UPGRADE_STAGE_POWER_VALUEMAGNIFICATION;
+		float value = ConstantValues.UPGRADE_STAGE_POWER_INITIAL_VALUE + power / POWER_SLIDER_UNIT * ConstantValues.UPGRADE_STAGE_POWER_VALUEMAGNIFICATION;
 		setSlider (slider, value, min, max);
 	}
 

@@ -8,6 +8,7 @@ namespace UnityEngine
 	/// Holds parameters. Built-in controller: the frame after the bool "IsOpen" changes, the state
 	/// becomes "Open" or "Closed" and the object's scripts get AnimationFirstFrame; three frames
 	/// later, AnimationLastFrame. It starts "Closed", with no events, and pauses while inactive.
+	/// As in Unity 4.6, going inactive discards the parameters and the state: it starts over "Closed".
 	/// </summary>
 	public sealed class Animator : Behaviour
 	{
@@ -32,6 +33,19 @@ namespace UnityEngine
 			uint h = 2166136261;
 			foreach (char c in name) h = (h ^ c) * 16777619;
 			return (int)h;
+		}
+
+		internal override void Refresh()
+		{
+			if (!isActiveAndEnabled)
+			{
+				m_Bools.Clear();
+				m_Ints.Clear();
+				m_Floats.Clear();
+				m_Triggers.Clear();
+				m_State = "Closed";
+				m_FramesInState = -1;
+			}
 		}
 
 		internal void Step()
