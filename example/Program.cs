@@ -408,6 +408,13 @@ public static class Commands
 					Slider s = (Slider)c;
 					sb.AppendLine("  " + path + " [slider " + s.value.ToString(CultureInfo.InvariantCulture) + " of " + s.minValue.ToString(CultureInfo.InvariantCulture) + ".." + s.maxValue.ToString(CultureInfo.InvariantCulture) + "]");
 				}
+				else if (c is Renderer && o.transform.parent != null && o.transform.parent.name == "Mesh")
+				{
+					// A car body on screen: its paint and decal.
+					Material m = ((Renderer)c).sharedMaterials.FirstOrDefault(x => x != null);
+					Texture decal = m == null || !m.HasProperty("_DecalTex") ? null : m.GetTexture("_DecalTex");
+					if (m != null) sb.AppendLine("  " + path + " [car paint " + m.color + ", decal " + (decal == null ? "none" : decal.name) + "]");
+				}
 				else if (c is Button)
 				{
 					string why = Blocked((Button)c);

@@ -311,7 +311,8 @@ public static partial class Scenes
 		popup.premiumStore = goldStore;
 		popup.premiumPurchaseConfirm = premiumConfirm;
 		Label(go, "Text", "Importing... deliver now for gold?");
-		Button deliver = Button(go, "Deliver Now", "", popup.DeliverAction);
+		// Either button closes the popup; paying goes on in the confirm popup or the gold store.
+		Button deliver = Button(go, "Deliver Now", "", () => { popup.DeliverAction(); go.SetActive(false); });
 		Set(popup, "_btnDeliverLabel", deliver.transform.Find("Text").GetComponent<Text>());
 		Button(go, "Wait", "WAIT", () => { popup.WaitAction(); go.SetActive(false); });
 	}

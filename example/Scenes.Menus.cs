@@ -152,9 +152,10 @@ public static partial class Scenes
 		foreach (BaseUpgrade.TYPE part in new[] { BaseUpgrade.TYPE.ENGINE, BaseUpgrade.TYPE.TURBO, BaseUpgrade.TYPE.INTAKE,
 			BaseUpgrade.TYPE.TIRES, BaseUpgrade.TYPE.BODY, BaseUpgrade.TYPE.NITRO, BaseUpgrade.TYPE.TRANSMISION })
 		{
-			BaseUpgrade.TYPE p = part;
-			string name = p == BaseUpgrade.TYPE.TRANSMISION ? "Transmission" : p.ToString().Substring(0, 1) + p.ToString().Substring(1).ToLower();
-			Button(strip.gameObject, name, name.ToUpper(), () => up.selectUpgradeCategory(p));
+			string name = part == BaseUpgrade.TYPE.TRANSMISION ? "Transmission" : part.ToString().Substring(0, 1) + part.ToString().Substring(1).ToLower();
+			// Each button passes its part's icon; the menu reads the part from the sprite's name.
+			Sprite icon = Art(name.ToLower());
+			Button(strip.gameObject, name, name.ToUpper(), () => up.selectUpgradeCategory(icon));
 		}
 	}
 
