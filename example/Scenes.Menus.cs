@@ -165,10 +165,11 @@ public static partial class Scenes
 		tiers.ratePopup = rate;
 		HorizontalScrollSnap snap = go.Add<HorizontalScrollSnap>();
 		snap.Screens = 3;
+		// Screens are named from 1, as the game focuses them (focusOnIndex(achievedChapter)).
 		for (int t = 1; t <= 3; t++)
 		{
-			int page = t - 1;
-			Button(go, "Pages/Go Tier " + t, "TIER " + t, () => snap.focusOnIndex(page));
+			int screen = t;
+			Button(go, "Pages/Go Tier " + t, "TIER " + t, () => snap.focusOnIndex(screen));
 		}
 		for (int t = 1; t <= 3; t++)
 			BuildTier(Obj("Tiers/Tier " + t, go).Add<RaceMenuController>(), t, mm, snap, tiers, crews[t - 1]);

@@ -294,7 +294,9 @@ public class CarControl : MonoBehaviour
 		float force = 0f;
 
 		if (!finished && shiftTimer <= 0f && ratio < 1f) {
-			float torqueFactor = 0.6f + 0.4f * Mathf.Clamp01 (ratio);
+			// Torque peaks at the gear's ideal ratio, the point to shift at, and falls off past it.
+			float ideal = slotValue (idealRatio, gear, 0.9f);
+			float torqueFactor = ratio <= ideal ? 0.6f + 0.4f * ratio / ideal : 1f - 2f * (ratio - ideal);
 			float engineForce = engineTorque * torqueFactor * gearRatio [gear - 1] * FINAL_DRIVE * DRIVE_EFFICIENCY / WHEEL_RADIUS;
 			if (usingNitro) {
 				engineForce *= 1f + nitroPower;

@@ -23,7 +23,8 @@ public class DecalButton : MonoBehaviour {
 
 	public void onClicked () {
 		if (snap != null) {
-			snap.focusOnIndex (btnIndex);
+			// Screens are named from 1: page btnIndex is screen btnIndex + 1.
+			snap.focusOnIndex (btnIndex + 1);
 		}
 		if (menu == null) {
 			return;

@@ -3,13 +3,15 @@ using System;
 using UnityEngine;
 
 /// <summary>
-/// Keeps the page count and the current page (0-based, clamped to the pages there are). A focus
-/// settles at once; FocusedOnIndex is raised when it changes the page. Initialising (Start, ReInit)
-/// puts the strip on StartingScreen without raising it.
+/// Keeps the page count and the current page (0-based, clamped to the pages there are). The game
+/// names screens from 1 in focusOnIndex and StartingScreen (focusOnIndex(buttonIndex + 1) for the
+/// button on page buttonIndex, StartingScreen = achievedChapter), while FocusedOnIndex gives the
+/// 0-based page (page 0 is tier 1). A focus settles at once; FocusedOnIndex is raised when it
+/// changes the page. Initialising (Start, ReInit) puts the strip on StartingScreen without raising it.
 /// </summary>
 public class HorizontalScrollSnap : MonoBehaviour
 {
-	/// <summary>Page shown when the strip initialises; set it before Start.</summary>
+	/// <summary>Screen shown when the strip initialises (1 = first page); set it before Start.</summary>
 	public int StartingScreen;
 
 	/// <summary>Page count; when 0 the pages are the children of content.</summary>
@@ -40,16 +42,17 @@ public class HorizontalScrollSnap : MonoBehaviour
 	public void ReInit()
 	{
 		_initialised = true;
-		_currentPage = Clamp(StartingScreen);
+		_currentPage = Clamp(StartingScreen - 1);
 	}
 
+	/// <summary>Moves to screen index (1 = first page).</summary>
 	public void focusOnIndex(int index)
 	{
 		if (!_initialised)
 		{
 			ReInit();
 		}
-		int page = Clamp(index);
+		int page = Clamp(index - 1);
 		if (page == _currentPage)
 		{
 			return;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,8 +15,12 @@ public class MissionTests : RaceTest
 		GoRace("train");
 		Drive();
 		Assert.Equal(1, Missions.getDailyMission().progress);
+		Host.Advance(1);
 		Do("click Continue");
 		Host.Advance(1);
+		Do("click Tutorial Popup 12/OK", "click RACE");
+		Host.Advance(1);
+		Assert.Equal(1f, Commands.Matches("Tier 1/Mission Race/Slider", null, true).Single().GetComponent<UnityEngine.UI.Slider>().value);
 		Run("quit");
 
 		NewSession();

@@ -42,11 +42,12 @@ public abstract class RaceTest : GameTest
 		if (!tutorialDone) Do("click Tutorial Popup 10/OK");
 	}
 
-	/// <summary>Runs the start's commands; none may fail.</summary>
+	/// <summary>Runs the start's commands; none may fail or find its control blocked.</summary>
 	protected static string Do(params string[] lines)
 	{
 		string output = Run(lines);
 		Assert.DoesNotContain("error", output);
+		Assert.DoesNotContain("nothing happens", output);
 		return output;
 	}
 
@@ -98,10 +99,10 @@ public abstract class RaceTest : GameTest
 		{
 			RaceResultsController results = Find<RaceResultsController>();
 			if (results != null) return results;
-			if (car == null)
+			if (car == null && GameObject.FindWithTag("Player") != null)
 			{
-				car = Car("Player");
-				if (car != null) car.OnGearChange += (state, gear) => Verdicts.Add(state);
+				car = GameObject.FindWithTag("Player").GetComponent<CarControl>();
+				car.OnGearChange += (state, gear) => Verdicts.Add(state);
 			}
 			if (car != null && !car.Finished && car.GearCount > 0)
 			{
@@ -127,10 +128,10 @@ public abstract class RaceTest : GameTest
 		return Find<RaceResultsController>();
 	}
 
-	protected static CarControl Car(string tag)
+	/// <summary>The first material of a car's body: its paint and decal.</summary>
+	protected static Material Body(string tag)
 	{
-		GameObject go = GameObject.FindWithTag(tag);
-		return go == null ? null : go.GetComponent<CarControl>();
+		return GameObject.FindWithTag(tag).GetComponentInChildren<Renderer>().materials[0];
 	}
 
 	/// <summary>The text of the active label at this path.</summary>
@@ -155,6 +156,7 @@ public class RaceTests : RaceTest
 		Assert.Equal("Player: Rally", player.name);
 		Assert.Equal("Enemy: " + Matchup.enemyCar.CarName, enemy.name);
 		Assert.Equal(5, player.GetComponent<CarControl>().GearCount);
+		Assert.Equal(ColorUtilities.convert_if_255_format(Values.getCarColor("Rally")), Body("Player").color);
 		Assert.False(player.GetComponent<CarControlCIA>().enabled);
 		Assert.True(enemy.GetComponent<CarControlCIA>().enabled);
 
@@ -176,19 +178,21 @@ public class RaceTests : RaceTest
 	[Fact]
 	public void LaunchAndShiftsAreJudgedAgainstTheIdealRatio()
 	{
-		// Perfect within 0.075 of the launch ratio and 0.0375 of a shift's, good within 0.15.
-		var cases = new[] { (0f, CarControl.SHIFT_PERFECT), (0.1f, CarControl.SHIFT_GOOD), (-0.25f, CarControl.SHIFT_EARLY), (0.25f, CarControl.SHIFT_LATE) };
+		// Perfect within 0.075 of the launch ratio and 0.0375 of a shift's, good within 0.15; the
+		// last race is the perfect one with the nitro fired in third gear.
+		var cases = new[] { (0f, CarControl.SHIFT_PERFECT), (0.1f, CarControl.SHIFT_GOOD), (-0.25f, CarControl.SHIFT_EARLY),
+			(0.25f, CarControl.SHIFT_LATE), (0f, CarControl.SHIFT_PERFECT) };
 		float[] times = new float[cases.Length];
 		for (int i = 0; i < cases.Length; i++)
 		{
 			if (i > 0) NewSession();
 			RaceScene("t1 1 Rally", TRAIN, m => m.resolveTrainOpponent(1, "rookie"));
-			Drive(cases[i].Item1, cases[i].Item1, 99);
+			Drive(cases[i].Item1, cases[i].Item1, i == 4 ? 3 : 99);
 			Assert.True(Verdicts.Count >= 3);
 			Assert.All(Verdicts, v => Assert.Equal(cases[i].Item2, v));
 			times[i] = Values.playerTime;
 		}
-		Assert.True(times[0] < times[1] && times[1] < times[2] && times[1] < times[3], string.Join(" ", times));
+		Assert.True(times[0] < times[1] && times[1] < times[2] && times[1] < times[3] && times[4] < times[0] - 0.05f, string.Join(" ", times));
 	}
 
 	[Theory]
@@ -215,19 +219,20 @@ public class RaceTests : RaceTest
 	[Fact]
 	public void DowngradedAiShiftsWorse()
 	{
-		int[] perfect = new int[2];
-		for (int i = 0; i < 2; i++)
+		// Perfect launches and perfect shifts of the AI in three races, without and with downgradeIA.
+		int[,] perfect = new int[2, 2];
+		for (int i = 0; i < 6; i++)
 		{
 			if (i > 0) NewSession();
-			UnityEngine.Random.seed = 7;
+			UnityEngine.Random.seed = i % 3;
 			RaceScene("t1 1 Rally", LADDER, m => m.resolveLadderOpponent(1));
 			GameObject enemy = GameObject.FindWithTag("Enemy");
-			if (i > 0) enemy.GetComponent<CarControlCIA>().downgradeIA(0.3f, 0.3f);
-			int run = i;
-			enemy.GetComponent<CarControl>().OnGearChange += (state, gear) => { if (state == CarControl.SHIFT_PERFECT) perfect[run]++; };
+			int run = i / 3;
+			if (run > 0) enemy.GetComponent<CarControlCIA>().downgradeIA(0.3f, 0.3f);
+			enemy.GetComponent<CarControl>().OnGearChange += (state, gear) => { if (state == CarControl.SHIFT_PERFECT) perfect[run, gear == 0 ? 0 : 1]++; };
 			Drive();
 		}
-		Assert.True(perfect[1] < perfect[0], string.Join(" ", perfect));
+		Assert.True(perfect[1, 0] < perfect[0, 0] && perfect[1, 1] < perfect[0, 1], string.Join(" ", perfect.Cast<int>()));
 	}
 
 	[Theory]
@@ -249,8 +254,8 @@ public class RaceTests : RaceTest
 		GameObject enemy = GameObject.FindWithTag("Enemy");
 		Assert.Equal("Enemy: " + data.CarName, enemy.name);
 		Assert.Equal(data.maxVelocityInRace, enemy.GetComponent<CarStats>().MaxSpeed);
-		Color paint = enemy.GetComponentInChildren<Renderer>().materials[0].color;
-		Assert.Equal(mode == "crew" ? ColorUtilities.convert_if_255_format(data.forcedColor) : Color.white, paint);
+		Assert.Equal(mode == "crew" ? ColorUtilities.convert_if_255_format(data.forcedColor) : Color.white, Body("Enemy").color);
+		if (name != null) Assert.Equal(data.forcedDecal, Body("Enemy").GetTexture("_DecalTex"));
 	}
 
 	[Fact]
@@ -261,7 +266,8 @@ public class RaceTests : RaceTest
 		ScriptableCar mustang = Resources.Load<ScriptableCar>(ConstantValues.TUTORIAL_PLAYER);
 		Assert.Equal("Player: mustang", GameObject.FindWithTag("Player").name);
 		Assert.Equal("Enemy: m1", GameObject.FindWithTag("Enemy").name);
-		Assert.Equal(ColorUtilities.convert_if_255_format(mustang.forcedColor), GameObject.FindWithTag("Player").GetComponentInChildren<Renderer>().materials[0].color);
+		Assert.Equal(ColorUtilities.convert_if_255_format(mustang.forcedColor), Body("Player").color);
+		Assert.Equal(mustang.forcedDecal, Body("Player").GetTexture("_DecalTex"));
 
 		// A daily race is a mirror match in a car of the next tier.
 		NewSession();
@@ -269,6 +275,8 @@ public class RaceTests : RaceTest
 		Assert.Equal(2, Matchup.playerCar.Tier);
 		Assert.Equal("Player: " + Matchup.playerCar.CarName, GameObject.FindWithTag("Player").name);
 		Assert.Equal("Enemy: " + Matchup.playerCar.CarName, GameObject.FindWithTag("Enemy").name);
+		Assert.Equal(Color.white, Body("Player").color);
+		Assert.Equal(Color.white, Body("Enemy").color);
 	}
 
 	[Fact]
