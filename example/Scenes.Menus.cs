@@ -303,6 +303,7 @@ public static partial class Scenes
 		Label(importing, "Text", "Importing");
 		dealer.importingTimeLabel = Label(importing, "Timer");
 		Button(importing, "Deliver Now", "DELIVER NOW", dealer.showDeliverNowPopUp);
+		Button(importing, "Time Left", "TIME LEFT", dealer.showImporCarPopup);
 		Button(panels, "Buy Only Premium Panel/Premium Price", "", dealer.buyCarWithPremium);
 		Button(panels, "Buy Only Normal Panel/Normal Price", "", dealer.buyCarWithNormal);
 		Button(panels, "BuyBoth Car Panel/Normal Price", "", dealer.buyCarWithNormal);

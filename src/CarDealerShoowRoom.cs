@@ -764,8 +764,7 @@ public class CarDealerShoowRoom : Menu
 
 	public void showImporCarPopup(){
 		this.carImportPopUp.SetActive (true);
-        // The import is looked up here by CarName, while the timer uses the object name.
-        ImportManager.ImportedCar carTemp = Singleton<ImportManager>.Instance.getImportedCarByName(_showingCar.CarName);
+        ImportManager.ImportedCar carTemp = Singleton<ImportManager>.Instance.getImportedCarByName(_showingCar.name.ToString());
         if (!Singleton<PersistentValues>.Instance.tutorialData.isTutorial)
         {
             this.carImportPopUp.gameObject.SetActive(true);

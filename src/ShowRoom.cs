@@ -70,7 +70,7 @@ public class ShowRoom : Menu {
 
 		if (PersistentValues.Instance.userAvailableCars.Find(a => a.CarName == showingCar.CarName) == null) {
 			//Check other cases
-			ImportManager.ImportedCar importCar = ImportManager.Instance.getImportedCarByName(showingCar.CarName);
+			ImportManager.ImportedCar importCar = ImportManager.Instance.getImportedCarByName(showingCar.name);
 			// A null carName means no import is pending for this car.
 			if (importCar.carName != null) {
 				ImportingPanel.SetActive(true);
@@ -162,7 +162,7 @@ public class ShowRoom : Menu {
 			PersistentValues.Instance.increasePlayerPremiumGold(-showingCar.PremiumCost);
 		}
 		else {
-			PersistentValues.Instance.increasePlayerPremiumGold(-showingCar.NormalCost);
+			PersistentValues.Instance.increasePlayerStandarGold(-showingCar.NormalCost);
 		}
 
 		BuyBothIncomePanel.SetActive (false);
@@ -186,7 +186,7 @@ public class ShowRoom : Menu {
 
 	public void showImporCarPopup(){
 
-		ImportManager.ImportedCar importCar = ImportManager.Instance.getImportedCarByName(showingCar.CarName);
+		ImportManager.ImportedCar importCar = ImportManager.Instance.getImportedCarByName(showingCar.name);
 
 
 		importCarPopup.showPopup(showingCar.ImportCost, importCar.purchasedDate, importCar.deliveryTime, deliverNow, null);
@@ -248,7 +248,7 @@ public class ShowRoom : Menu {
 
 	private void updateImportTimer() {
 
-		importingCar = ImportManager.Instance.getImportedCarByName(showingCar.CarName);
+		importingCar = ImportManager.Instance.getImportedCarByName(showingCar.name);
 		if (importingCar.carName != null) {
 			timeToDeliver = ImportManager.Instance.GetTimeLeft (importingCar);
 			// When the time is up the timer stops and the Drive panel replaces the countdown.

@@ -296,6 +296,9 @@ public static class ShopTests
 			Assert.Equal("t1 1 Rally", Assert.Single(Data.importingCars).completeName);
 			ToDealer();
 			Assert.Contains("Importing Car Panel/Timer: \"0:0:", Run("show Car Dealer"));
+			Tap("TIME LEFT");
+			Assert.Contains("Car Import Popup/Timer: \"0:0:", Run("show Car Import Popup"));
+			Tap("WAIT");
 
 			// No gold: the gold shop.
 			Tap("DELIVER NOW");
