@@ -116,6 +116,8 @@ public class TurntableClip : MonoBehaviour
 
 	void Event(string method)
 	{
+		// A clip plays only while its object is active; a turntable switched off mid-clip sends nothing.
+		if (!gameObject.activeInHierarchy) return;
 		foreach (MonoBehaviour script in gameObject.GetComponents<MonoBehaviour>())
 		{
 			System.Reflection.MethodInfo m = script.GetType().GetMethod(method,
