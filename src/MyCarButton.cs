@@ -45,7 +45,7 @@ public class MyCarButton : MonoBehaviour {
 		// displayed CarNameField text.
 		ScriptableCar userAvailableCar = Singleton<PersistentValues>.Instance.userAvailableCars.Find (x => x.CarName == carName);
 		if(userAvailableCar != null) {
-			
+			GetComponent<Button>().interactable = true;
 			// Runs only for cars the player owns. A car never shown on the garage spot (an imported
 			// car that arrived) has no image file yet and falls back to its mark sprite.
 			Sprite carSprite = null;

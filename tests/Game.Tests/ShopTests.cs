@@ -353,6 +353,26 @@ public static class ShopTests
 		}
 
 		[Fact]
+		public void ACarBoughtAfterTheGarageWasOpenedCanBeChosenThere()
+		{
+			Veteran();
+			ToMainMenu();
+			Tap("MY GARAGE");
+			Tap("BACK");
+			Values.increasePlayerPremiumGold(60);
+			Tap("CAR DEALER");
+			Host.Advance(2);
+			Choose("City Hatch");
+			Tap("60");
+			Tap("Premium Purchase Confirm/Yes");
+			Tap("MY GARAGE");
+			Tap("Rally Sport");
+			Tap("MY GARAGE");
+			Tap("City Hatch");
+			Assert.Equal("Hatch", Values.userSelectedCar.CarName);
+		}
+
+		[Fact]
 		public void OrderTogglesSortByTierOrNameEitherWay()
 		{
 			Veteran();
