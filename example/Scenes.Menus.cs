@@ -374,8 +374,11 @@ public static partial class Scenes
 		marksSnap.Screens = ConstantValues.MARKS_QUANTITY;
 		marks.snap = marksSnap;
 		Set(marks, "menu", selector);
-		Set(marks, "sprites", Arts("Mark", ConstantValues.MARKS_QUANTITY));
+		Sprite[] markLogos = Arts("Mark", ConstantValues.MARKS_QUANTITY);
+		Set(marks, "sprites", markLogos);
 		Set(marks, "buttons", markButtons.ToArray());
+		// The strip starts on mark 1: the logo shows it and its tap lists that mark's cars.
+		selector.setImage(markLogos[0], markButtons[0]);
 
 		// Car picker and its showroom page.
 		CarDealerSelectorController picker = Menu<CarDealerSelectorController>(canvas, "Car Picker");

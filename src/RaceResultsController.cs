@@ -885,7 +885,8 @@ public class RaceResultsController : MonoBehaviour
         int perfectShiftsPricce = _persistentValues.PerfectShiftCounter * 15;
         int goodShiftsPricce = _persistentValues.GoodShiftCounter * 10;
 
-        string decal = _persistentValues.getCarDecal(_persistentValues.userSelectedCar.CarName);
+        // No car is selected yet in the tutorial race before the first purchase: no decal.
+        string decal = _persistentValues.userSelectedCar == null ? "None" : _persistentValues.getCarDecal(_persistentValues.userSelectedCar.CarName);
         // "None" is the no-decal value. If no decal name matches, the bonus stays at its default
         // of 0.
         if(decal != "None")

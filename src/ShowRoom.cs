@@ -220,6 +220,8 @@ public class ShowRoom : Menu {
 		PersistentValues.Instance.userAvailableCars.Add (carGenerate);
 		Car finishedCar = new Car (showingCar.name, showingCar.CarName, new CarColor ((int)_carColor.r, (int)_carColor.g, (int)_carColor.b));
 		PersistentValues.Instance.playerData.purchasedCars.Add (finishedCar);
+		// Delivered now: the pending import goes, so the car does not arrive a second time.
+		ImportManager.Instance.UnRegisterPart (showingCar.name);
 
 		PersistentValues.Instance.setUserSelectedCar (PersistentValues.Instance.userAvailableCars.Count - 1);
 

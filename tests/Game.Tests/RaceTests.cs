@@ -299,6 +299,17 @@ public class RaceTests : RaceTest
 		Assert.Equal(225, Values.playerData.playerXP);
 	}
 
+	[Fact]
+	public void TutorialRaceBeforeTheFirstCarShowsItsResultsWithoutRestart()
+	{
+		Start("GamePlay Tokio", 1);
+		Values.hasPerfecStart = true;
+		Results(15f, 16f);
+		Assert.Equal("You Win!", Text("Result"));
+		Assert.Equal("30", Text("Rewards/Total"));
+		Assert.False(Commands.Matches("Restart").Single().GetComponent<Button>().interactable);
+	}
+
 	[Theory]
 	[InlineData(TRAIN, 1, "ROOKIE", 1, 750, "You Win!")]
 	[InlineData(TRAIN, 2, "ADVANCED", 1, 2000, "You Win!")]

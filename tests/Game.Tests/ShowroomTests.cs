@@ -23,7 +23,11 @@ public class ShowroomTests : RaceMenuTest
 		// Back once the turntable has the car.
 		Host.Advance(1);
 		Tap("BACK");
-		// A swipe of the marks strip puts that mark on the logo, whose tap lists the mark's cars.
+		// The logo starts on mark 1; a swipe of the marks strip puts that mark on it, whose tap lists the mark's cars.
+		Tap("SHOW MARK");
+		Assert.Equal(new[] { "Rally Sport", "Muscle 454" }, strip.GetComponentsInChildren<Text>().Select(t => t.text));
+		Host.Advance(1);
+		Tap("BACK");
 		ShowRoomSelector selector = Find<ShowRoomSelector>();
 		selector.transform.Find("Marks").GetComponent<HorizontalScrollSnap>().focusOnIndex(3);
 		Assert.Equal("Mark3", selector.transform.Find("PreGarageMarkLogo").GetComponent<Image>().overrideSprite.name);
@@ -66,6 +70,7 @@ public class ShowroomTests : RaceMenuTest
 		Assert.Equal(gold - shown.ImportCost, Values.PlayerPremiumGold);
 		Assert.Equal(new[] { "Rally", car }, Owned());
 		Assert.Equal(car, Values.userSelectedCar.CarName);
+		Assert.Empty(Values.playerData.importingCars);
 		Assert.True(Active(room, "Drive Panel"));
 		Restart();
 		Assert.Equal(new[] { "Rally", car }, Owned());
