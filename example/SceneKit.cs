@@ -40,23 +40,13 @@ public static class SceneKit
 	}
 
 	/// <summary>Direct child by name, inactive ones included.</summary>
-	public static GameObject ChildNamed(GameObject parent, string name)
-	{
-		foreach (Transform t in parent.transform)
-			if (t.name == name) return t.gameObject;
-		return null;
-	}
+	public static GameObject ChildNamed(GameObject parent, string name) { return Find(parent, name); }
 
-	/// <summary>The object at a path below root, or null; inactive objects included.</summary>
+	/// <summary>The object at a path below root, or null; inactive objects included (Transform.Find).</summary>
 	public static GameObject Find(GameObject root, string path)
 	{
-		GameObject cur = root;
-		foreach (string part in path.Split('/'))
-		{
-			cur = ChildNamed(cur, part);
-			if (cur == null) return null;
-		}
-		return cur;
+		Transform t = root.transform.Find(path);
+		return t == null ? null : t.gameObject;
 	}
 
 	/// <summary>Gives the object a RectTransform, as every object under a canvas has.</summary>
