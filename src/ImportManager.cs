@@ -53,7 +53,7 @@ public class ImportManager : Singleton<ImportManager> {
 	void Start () {
 		interfaceCanvas = GameObject.FindWithTag("MainInterfaceCanvas");
 		PersistentValues.Instance.playerData.importingParts = PersistentValues.Instance.playerData.importingParts;
-		_importingCars = PersistentValues.Instance.playerData.importingCars;
+		_importingCars = new List<ImportedCar>(PersistentValues.Instance.playerData.importingCars);
 		StartCoroutine(DelayedUpdate());
 	}
 
@@ -121,6 +121,7 @@ public class ImportManager : Singleton<ImportManager> {
 		}
 
 		PersistentValues.Instance.playerData.importingCars.Add(car);
+		_importingCars.Add(car);
 		return true;
 	}
 	/// <summary>

@@ -209,8 +209,8 @@ public class MyGarageController : Menu{
 	}
 
 	/// <summary>
-	/// Registers an imported car as owned, appends it to the available cars and makes it the
-	/// selected car.
+	/// Registers an imported car as owned, drops its saved import, appends it to the available cars
+	/// and makes it the selected car.
 	/// </summary>
 	public void newCarArrived(ImportManager.ImportedCar importedCar){
 		ScriptableCar scriptedCar = Resources.Load ("Cars/standard/" + importedCar.completeName) as ScriptableCar;
@@ -222,6 +222,7 @@ public class MyGarageController : Menu{
 		tempCar.purchasedColors.Add (importedCar.carColor);
 
 		Singleton<PersistentValues>.Instance.playerData.purchasedCars.Add (tempCar);
+		Singleton<ImportManager>.Instance.UnRegisterPart (importedCar.completeName);
 		// The new car was just appended, so its index is Count - 1.
 		Singleton<PersistentValues>.Instance.setUserSelectedCar (Singleton<PersistentValues>.Instance.userAvailableCars.Count - 1);
 		

@@ -34,10 +34,12 @@ public static class Serializer
 	}
 
 	/// <summary>
-	/// Throws on a missing or damaged file.
+	/// Gives null for a missing file, which the caller treats as a first run; throws on a damaged one.
 	/// </summary>
 	public static T LoadSerializableObjectFromFile<T>(string path)
 	{
+		if (!File.Exists(path))
+			return default(T);
 		using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read))
 		{
 			return (T)createSerializer(typeof(T)).ReadObject(stream);

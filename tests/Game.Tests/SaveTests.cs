@@ -63,8 +63,8 @@ public class SaveTests : PlayerTest
 		Assert.Equal(0, Values.playerData.playerXP);
 		Assert.IsType<CarDealerShoowRoom>(Menus.currentMenu);
 
-		// Without a backup there is nothing to restore.
-		File.Delete(SaveFile("BackupSavedCars.txt"));
+		// A damaged backup can't be restored.
+		File.WriteAllText(SaveFile("BackupSavedCars.txt"), "<PlayerSavedData");
 		Assert.Contains("error", Run("call PersistentValues restoreDataBackUp"));
 	}
 

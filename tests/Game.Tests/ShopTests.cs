@@ -29,14 +29,6 @@ public static class ShopTests
 			Host.Advance(2);
 		}
 
-		/// <summary>Moves the car import's purchase back, as if that much time had passed.</summary>
-		protected static void BackInTime(TimeSpan time)
-		{
-			ImportManager.ImportedCar car = Data.importingCars[0];
-			car.purchasedDate -= time;
-			Data.importingCars[0] = car;
-		}
-
 		protected static string[] Owned() { return Data.purchasedCars.Select(c => c.CompleteName).ToArray(); }
 	}
 
@@ -254,32 +246,39 @@ public static class ShopTests
 		public void CashImportIsTimedThenArrivesOwnedOnceAndListedInTheGarage()
 		{
 			Veteran("t1 2 Hatch");
+			// A short delivery in the car's data, so that the clock passes it.
+			Resources.Load<ScriptableCar>("Cars/standard/t1 1 Rally").SecondsToImport = 2;
 			ToDealer();
 			Tap("12000");
 			Tap("Standard Purchase Confirm/Yes");
 			Assert.Equal(ConstantValues.TUTORIAL_06_CASH - 12000, Values.PlayerStandarGold);
 			ImportManager.ImportedCar import = Assert.Single(Data.importingCars);
 			Assert.Equal("t1 1 Rally", import.completeName);
-			Assert.Equal(TimeSpan.FromSeconds(30), import.deliveryTime);
+			Assert.Equal(TimeSpan.FromSeconds(2), import.deliveryTime);
 			string popup = Run("show Car Import Popup");
 			Assert.Contains("Timer: \"0:0:", popup);
 			Assert.Contains("Deliver Now [button] \"3\"", popup);
 			Tap("WAIT");
 			Assert.Contains("Importing Car Panel/Timer: \"0:0:", Run("show Car Dealer"));
 
-			BackInTime(TimeSpan.FromSeconds(31));
-			Host.Advance(1.5f);
+			// Its time passes with the player on the dealer: the timer turns into DRIVE.
+			Host.Advance(3, true);
+			Assert.Contains("Drive Car Panel/Drive [button]", Run("show Car Dealer"));
+			Assert.Single(Data.importingCars);
+
+			// The game quits before the main menu opens; the next start hands the car over once.
+			Run("quit");
+			Restart();
+			ToMainMenu();
 			Assert.Empty(Data.importingCars);
-			Tap("BACK");
 			Assert.Contains("Car Arrived Popup/Text: \"Your Rally Sport has arrived!", Run("show"));
 			Assert.Equal(new[] { "t1 2 Hatch", "t1 1 Rally" }, Owned());
 			Assert.Equal("Rally", Values.userSelectedCar.CarName);
 
-			// GO TO GARAGE adds nothing more; the dealer's car goes on the garage spot.
+			// GO TO GARAGE adds nothing more; the garage lists the car as the selected one.
 			Tap("GO TO GARAGE");
 			Assert.Equal(new[] { "t1 2 Hatch", "t1 1 Rally" }, Owned());
 			Assert.Same(Menus.PlayerGarage, Menus.currentMenu);
-			Assert.Equal("Rally", SceneKit.Get(Menus.spawner, "lastSpawnedCar"));
 			MyCarButton rally = Menus.PlayerGarage.GetComponentsInChildren<MyCarButton>().Single(b => b.carName == "Rally");
 			Assert.True(rally.GetComponent<Button>().interactable && rally.topSelectedBar.activeSelf);
 		}

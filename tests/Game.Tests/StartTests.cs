@@ -56,6 +56,7 @@ public class StartTests : PlayerTest
 		foreach (string file in new[] { "savedCars.txt", "missions.txt", "tutorial.txt", "BackupSavedCars.txt", "BackupMissions.txt", "BackupTutorial.txt" })
 			Assert.True(File.Exists(SaveFile(file)), file);
 		Assert.True(Values.firstRun);
+		Assert.False(Values.haveToLogError);
 		// Cars go into tiers by the t1/t2/t3 in their asset names.
 		Assert.Equal(new[] { "t1 1 Rally", "t1 2 Hatch", "t1 3 Coupe" }, Values.Tier1Cars.Select(c => c.name));
 		Assert.Equal(new[] { "t2 1 mustang", "t2 2 Roadster", "t2 3 Muscle" }, Values.Tier2Cars.Select(c => c.name));
