@@ -94,6 +94,8 @@ public class AvailableUpgrades : Singleton<AvailableUpgrades>
 
     public void showPopup()
     {
+        if (interfaceCanvas == null)
+            interfaceCanvas = GameObject.FindWithTag("MainInterfaceCanvas");
         if (interfaceCanvas != null)
         {
             MenuManager MManager = interfaceCanvas.GetComponent<MenuManager>();

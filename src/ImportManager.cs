@@ -168,22 +168,30 @@ public class ImportManager : Singleton<ImportManager> {
 			}
 			PersistentValues.Instance.userSelectedCar.setPurchasedUpgradeStage(part.upgType,part.upgradeLevel);
 			PersistentValues.Instance.userSelectedCar.setFittedUpgrade(part.upgType,part.upgradeLevel);
-			// Mirrors the level into the per-car saved record; part types not listed here are only
-			// applied through the selected car.
+			PersistentValues.Instance.userSelectedCar.calculateFittedRating();
+			// Mirrors the level into the per-car saved record, as purchased and fitted; part types
+			// not listed here are only applied through the selected car.
 			if(part.upgType == BaseUpgrade.TYPE.BODY){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedBody = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedBody = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.ENGINE){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedEngine = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedEngine = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.INTAKE){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedIntake = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedIntake = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.NITRO){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedNitro = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedNitro = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.TIRES){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTires = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedTires = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.TRANSMISION){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTransmition = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedTransmition = part.upgradeLevel;
 			}else if(part.upgType == BaseUpgrade.TYPE.TURBO){
 				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].purchasedTurbo = part.upgradeLevel;
+				PersistentValues.Instance.playerData.purchasedCars[PersistentValues.Instance.userSelectedCarIndex].fittedTurbo = part.upgradeLevel;
 			}
 			
 			PersistentValues.Instance.SaveGameData();
@@ -235,12 +243,14 @@ public class ImportManager : Singleton<ImportManager> {
 	#endregion
 	
 	/// <summary>
-	/// Attached straight away only when the upgrades menu is open; otherwise the part is queued in
-	/// importedParts for the main menu to pick up.
+	/// Attached straight away when the upgrades menu or the main menu is open; otherwise the part is
+	/// queued in importedParts for the main menu to pick up when it opens.
 	/// </summary>
 	private void PartArrivedNotification (ImportedPart part)
 	{
 		bool showPopup = false;
+		if(interfaceCanvas == null)
+			interfaceCanvas = GameObject.FindWithTag("MainInterfaceCanvas");
 		if(interfaceCanvas != null){
 			MenuManager manager = interfaceCanvas.GetComponent<MenuManager>();
 			if(manager != null){
@@ -250,10 +260,10 @@ public class ImportManager : Singleton<ImportManager> {
 				}else if(manager.currentMenu.GetType() == typeof(MainMenuController)) {
 					PersistentValues.Instance.importedParts.Add(part);
 					((MainMenuController)manager.currentMenu).checkImportedPart();
+					showPopup = true;
 				}
 			}	
 		}
-		// The main-menu branch already queued the part, so it is queued a second time here.
 		if(!showPopup)
 			PersistentValues.Instance.importedParts.Add(part);
 	}

@@ -107,6 +107,7 @@ public class MainMenuController : Menu {
 			_persistentValues.importedCars.Clear();
 			manager.importedCarPopup.showPopup(impC);
 		}
+		checkImportedPart();
 	}
 	
 	/// <summary>

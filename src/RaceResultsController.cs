@@ -853,7 +853,7 @@ public class RaceResultsController : MonoBehaviour
         }
         else if (Singleton<PersistentValues>.Instance.missionsManager.getDailyMission().missionID == DailyMissionManager.MissionID.WinWithoutNitro)
         {
-            Singleton<PersistentValues>.Instance.missionsManager.updateMissionStatus(!Singleton<PersistentValues>.Instance.nitroUsed);
+            Singleton<PersistentValues>.Instance.missionsManager.updateMissionStatus(!Singleton<PersistentValues>.Instance.nitroUsed && _persistentValues.playerTime < _persistentValues.enemyTime);
         }
         else if (Singleton<PersistentValues>.Instance.missionsManager.getDailyMission().missionID == DailyMissionManager.MissionID.AllPerfectShifts)
         {

@@ -481,6 +481,10 @@ public class UpgradesMenuController : Menu {
 		if( _persistentValues == null ){
 			_persistentValues = Singleton<PersistentValues>.Instance;
 		}
+		// The menu may not have opened yet this session (a part attached from the main menu).
+		if( actualBuyPanel == null ){
+			actualBuyPanel = BuyPanel;
+		}
 		
 		// The loop does not break, so if several cars share a name the last match is the one
 		// selected.

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -146,21 +147,22 @@ public class CustomizeTests : GameTest
 		available.calculateUpgrades();
 		Assert.Equal(6, available.purchasableAmount);
 		Assert.Equal(BaseUpgrade.TYPE.TURBO, available.mostExpensive);
-
-		// After three races the main menu offers them; the offer opens the most expensive part.
-		available.racessPlayed = 3;
-		Open("MY GARAGE");
-		Open("BACK");
-		Assert.Contains("You can afford 6 upgrades", Run("show Affordable Upgrade Popup"));
-		Open("UPGRADE");
-		Assert.Contains("UpgradeTitle: \"Turbo - Stock\"", Run("show Upgrades Menu"));
 	}
 
-	/// <summary>With intake stages 1-3 owned, buys stage 4, an import, with cash and waits for it.</summary>
-	void OrderIntakeStage4()
+	/// <summary>
+	/// With intake stages 1-3 owned, buys stage 4, an import, with cash and waits for it; a
+	/// delivery in seconds shortens the part's data so that the clock passes it.
+	/// </summary>
+	void OrderIntakeStage4(int deliverySeconds = 0)
 	{
 		BuyFirstCar();
 		Owns(INTAKE, 2);
+		if (deliverySeconds > 0)
+		{
+			BaseUpgrade stage4 = Car.Upgrade_values.getUpgrades(INTAKE)[3];
+			stage4.MinutesToImport = 0;
+			stage4.SecondsToImport = deliverySeconds;
+		}
 		Open("UPGRADES");
 		Run("click INTAKE");
 		Assert.True(Shown("Upgrades Menu/Import Sticker"));
@@ -168,9 +170,6 @@ public class CustomizeTests : GameTest
 		Run("click 2742", "click YES");
 		Assert.Equal(cash - 2742, Values.PlayerStandarGold);
 		Assert.Equal(2, Car.getPurchasedUpgradeStage(INTAKE));
-		string popup = Run("show Part Import Popup");
-		Assert.Matches("Timer: \"0:(2:0|1:59)\"", popup);
-		Assert.Contains("Deliver Now [button] \"1\"", popup);
 		Run("click Part Import Popup/WAIT");
 		Assert.Contains("Waiting Panel/Text: \"Part on its way\"", Run("show Upgrades Menu"));
 		ImportManager.ImportedPart part = Assert.Single(Values.playerData.importingParts);
@@ -178,33 +177,55 @@ public class CustomizeTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(true)]
-	[InlineData(false)]
-	public void ImportedPartArrivesAndIsFitted(bool upgradesMenuOpen)
+	[InlineData("Upgrades")]
+	[InlineData("Main Menu")]
+	[InlineData("closed")]
+	public void ImportedPartArrivesAndIsFittedOnceWhereverThePlayerIs(string where)
 	{
-		OrderIntakeStage4();
-		if (!upgradesMenuOpen) Open("BACK");
-		ImportManager.ImportedPart part = Values.playerData.importingParts[0];
-		part.purchasedDate = part.purchasedDate.AddMinutes(-2);
-		Values.playerData.importingParts[0] = part;
-		Host.Advance(1.5f);
+		OrderIntakeStage4(1);
+		if (where != "Upgrades") Open("BACK");
+		if (where == "closed")
+		{
+			// The game quits; the part arrives before the next start, and the main menu attaches it.
+			Run("quit");
+			Thread.Sleep(1100);
+			Host.Reset();
+			Scenes.Register();
+			Start();
+			Host.Advance(1.5f);
+			Open("Play");
+		}
+		else Host.Advance(2.5f, true);
 
 		Assert.Empty(Values.playerData.importingParts);
-		if (!upgradesMenuOpen)
+		if (where != "Upgrades")
 		{
 			Assert.Contains("for your Rally Sport has arrived", Run("show Part Arrived Popup"));
 			Open("FIT IT NOW");
 		}
-		Assert.Equal(3, Car.getFittedUpgradeStage(INTAKE));
-		Assert.Equal(3, Saved().purchasedIntake);
+		Assert.Empty(Values.importedParts);
 		Assert.Contains("UpgradeTitle: \"Intake - Stage 4 fitted\"", Run("show Upgrades Menu"));
+		int rating = Car.FittedRating;
+
+		// The fitted stage and the rating survive a restart.
+		Run("quit");
+		Host.Reset();
+		Scenes.Register();
+		Start();
+		Assert.Equal(3, Car.getFittedUpgradeStage(INTAKE));
+		Assert.Equal(3, Saved().fittedIntake);
+		Assert.Equal(rating, Car.FittedRating);
 	}
 
 	[Fact]
 	public void DeliverNowPaysGoldOrOpensTheGoldStore()
 	{
 		OrderIntakeStage4();
-		Run("click DELIVER NOW", "click Part Import Popup/Deliver Now");
+		Run("click DELIVER NOW");
+		string popup = Run("show Part Import Popup");
+		Assert.Matches("Timer: \"0:(2:0|1:59)\"", popup);
+		Assert.Contains("Deliver Now [button] \"1\"", popup);
+		Run("click Part Import Popup/Deliver Now");
 		Assert.True(Shown("Gold Store"));
 		Assert.Single(Values.playerData.importingParts);
 

@@ -56,6 +56,7 @@ public class MissionTests : RaceTest
 	[InlineData("XPerfectStartsRow", "TRAIN", 1, "", 2, 0)]
 	[InlineData("WinWithoutNitro", "TRAIN", 1, "", 0, 1)]
 	[InlineData("WinWithoutNitro", "TRAIN", 1, "nitro", 0, 0)]
+	[InlineData("WinWithoutNitro", "TRAIN", -1, "", 0, 0)]
 	[InlineData("WinXLadderRaces", "LADDER", 1, "", 1, 2)]
 	[InlineData("WinXLadderRaces", "TRAIN", 1, "", 1, 1)]
 	[InlineData("WinXRacesRow", "TRAIN", 1, "", 1, 2)]

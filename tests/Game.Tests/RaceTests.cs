@@ -300,6 +300,29 @@ public class RaceTests : RaceTest
 	}
 
 	[Fact]
+	public void AfterThreeRacesTheMainMenuOffersTheAffordableUpgrades()
+	{
+		OwnCar(tutorialDone: true);
+		for (int race = 1; race <= 3; race++)
+		{
+			if (race > 1) Do("click RACE");
+			Host.Advance(1);
+			GoRace("train");
+			Drive();
+			Host.Advance(3);
+			Do("click Continue");
+			Host.Advance(1);
+		}
+		AvailableUpgrades available = AvailableUpgrades.Instance;
+		Assert.True(available.purchasableAmount > 0);
+		Assert.Contains("You can afford " + available.purchasableAmount + " upgrades", Run("show Affordable Upgrade Popup"));
+		// The offer opens the most expensive part.
+		Do("click UPGRADE");
+		Host.Advance(1);
+		Assert.Equal(available.mostExpensive, Find<UpgradesMenuController>().selectedUpgrade);
+	}
+
+	[Fact]
 	public void TutorialRaceBeforeTheFirstCarShowsItsResultsWithoutRestart()
 	{
 		Start("GamePlay Tokio", 1);
