@@ -42,7 +42,9 @@ public static partial class Scenes
 	{
 		LocalWeb.Register();
 
-		GameObject canvas = Obj("Downloads Canvas", root);
+		// The overlay and the loaders stand at the scene root: the results screen switches the
+		// main canvas off while they start after a race.
+		GameObject canvas = Obj("Downloads Canvas");
 		canvas.Add<Canvas>();
 		GameObject downloading = Obj("Downloading Files", canvas);
 		Label(downloading, "Text", "DOWNLOADING FILES...");
@@ -52,7 +54,7 @@ public static partial class Scenes
 		GameObject error = Obj("Connection Error", canvas);
 		Label(error, "Text", "CONNECTION ERROR: CHECK YOUR CONNECTION AND TRY AGAIN");
 
-		GameObject go = Obj("Asset Bundle Manager", root);
+		GameObject go = Obj("Asset Bundle Manager");
 		AssetBundleManager manager = go.Add<AssetBundleManager>();
 		manager.thisCanvas = canvas;
 		manager.DownloadingFilesScreen = downloading;

@@ -323,6 +323,21 @@ public class RaceTests : RaceTest
 	}
 
 	[Fact]
+	public void EnvironmentPacksLoadAgainWhenTheMenusComeBackAfterARace()
+	{
+		OwnCar();
+		GoRace("train");
+		Drive();
+		Host.Advance(3);
+		Do("click Continue");
+		Host.Advance(2);
+		AssetBundleManager manager = AssetBundleManager.instance;
+		Assert.Equal("tier1_banner", GameObject.Find("Tier 1 Banner").GetComponent<Image>().sprite.name);
+		Assert.Equal("tokyo_buildings", manager.myCache.TextureCache[1].name);
+		Assert.False(manager.DownloadingFilesScreen.activeSelf);
+	}
+
+	[Fact]
 	public void TutorialRaceBeforeTheFirstCarShowsItsResultsWithoutRestart()
 	{
 		Start("GamePlay Tokio", 1);
