@@ -347,7 +347,8 @@ public static partial class Scenes
 
 	/// <summary>
 	/// The older dealer screens (J25): the mark/tier selector in front of the dealer, the car picker
-	/// with its showroom page, and the classic dealer with next/previous.
+	/// with its showroom page, and the classic dealer with next/previous; and the older crew screen
+	/// (J12), the boss roster of the selected tier.
 	/// </summary>
 	static void BuildOldDealers(GameObject canvas, MenuManager mm, ShowRoomSelector selector, CarDealerShoowRoom dealer,
 		ShowRoomPreview preview, SpawnerRotation spawner, ImportedPopup import, MainMenuController main)
@@ -462,8 +463,38 @@ public static partial class Scenes
 			Button(c3, "Tier " + t, "TIER " + t, () => classic.SelectCarTier(tier));
 		}
 
+		// The older crew screen: the selected tier's crew, its four bosses and the leader's lights,
+		// the boss's line and the challenge.
+		NewCrewRaceController roster = Menu<NewCrewRaceController>(canvas, "Crew Roster");
+		GameObject cr = roster.gameObject;
+		roster._manager = mm;
+		cr.Add<LanguageComponent>().keys = new[] { "crew.tierUnlockedTitle", "crew.tierUnlockedText", "crew.ok" };
+		roster._tier1FacesOn = Arts("Tier 1 Boss ", 4);
+		roster._tier1FacesOff = Arts("Tier 1 Beaten Boss ", 4);
+		roster._tier2FacesOn = Arts("Tier 2 Boss ", 4);
+		roster._tier2FacesOff = Arts("Tier 2 Beaten Boss ", 4);
+		roster._tier3FacesOn = Arts("Tier 3 Boss ", 4);
+		roster._tier3FacesOff = Arts("Tier 3 Beaten Boss ", 4);
+		roster._tier1Names = roster._tier2Names = roster._tier3Names = Enumerable.Range(1, 4).Select(i => "BOSS " + i).ToArray();
+		roster._crewsLogos = Arts("Crew Logo ", 3);
+		roster._crewsNames = new[] { "NIGHT RUNNERS", "CITY CREW", "HARBOUR CREW" };
+		roster.crewLogoField = Comp<Image>(cr, "Crew Logo");
+		roster.crewNameField = Label(cr, "Crew Name");
+		roster.crewTierField = Label(cr, "Crew Tier");
+		roster._bossesAvatarField = Enumerable.Range(1, 4).Select(i => Comp<Image>(cr, "Bosses/Boss " + i + "/Avatar")).ToArray();
+		roster._bossesNameFields = Enumerable.Range(1, 4).Select(i => Label(cr, "Bosses/Boss " + i + "/Name")).ToArray();
+		roster._bossesDefeatedField = Enumerable.Range(1, 4).Select(i => Comp<Image>(cr, "Bosses/Boss " + i + "/Beaten")).ToArray();
+		foreach (Image beaten in roster._bossesDefeatedField) beaten.gameObject.SetActive(false);
+		roster._finalBossLigthFields = Enumerable.Range(1, 3).Select(i => Comp<Image>(cr, "Leader/Light " + i)).ToArray();
+		roster._bossDialogBubble = Localised(cr, "Dialog", Enumerable.Range(0, 106).Select(i => "crew.dialog." + i).ToArray());
+		Button next = Button(cr, "Next", "", roster.StartRace);
+		roster.NextButtonText = Comp<LanguageComponent>(next.gameObject, "Text");
+		roster.NextButtonText.keys = new[] { "crew.continue", "crew.race" };
+		Button(cr, "Back", "BACK", mm.GoBack);
+
 		Button(main.gameObject, "Car Picker Button", "PICK A CAR", () => mm.ShowMenu(picker));
 		Button(main.gameObject, "Classic Dealer Button", "CLASSIC DEALER", () => mm.ShowMenu(classic));
+		Button(main.gameObject, "Crew Roster Button", "CREW ROSTER", () => mm.ShowMenu(roster));
 	}
 
 	/// <summary>The tutorial's texts by popup id (scene texts, as the language file has none for them).</summary>

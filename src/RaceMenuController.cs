@@ -992,7 +992,8 @@ public class RaceMenuController : MonoBehaviour
         }
         else if (raceType.ToLower().Equals("mission"))
         {
-            
+            _matchupManager.raceType = MatchupManager.RaceType.MISSION;
+            RaceModeBanner.sprite = MissionBanner;
         }
 
         RaceModeBanner.color = new Color(255, 255, 255, 255);

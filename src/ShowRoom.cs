@@ -45,8 +45,8 @@ public class ShowRoom : Menu {
 		purchaseCarAction = new UnityEngine.Events.UnityAction (MakeCarPurchased);
 		cancelPurchaseAction = new UnityEngine.Events.UnityAction (doNothing);
 
-		// In the tutorial only tier 1 cars are searched.
-		if (!PersistentValues.Instance.tutorialData.isTutorial) {
+		// The selector's tier names the list searched, in the tutorial too for a car of tier 2 or 3.
+		if (!PersistentValues.Instance.tutorialData.isTutorial || selector.selectedCarTier != 1) {
 			if (selector.selectedCarTier == 1) {
 				showingCar = PersistentValues.Instance.Tier1Cars.Find (x => x.CarName == selector.selectedCar);
 			}

@@ -82,6 +82,13 @@ public class RaceMenuTests : RaceMenuTest
 		// Boss 3 (rating 139) against the stock Rally (100) is an expert race; the crew bar shows 2 bosses beaten.
 		Assert.Equal(4, race.crewDifficultySlider.value);
 		Assert.Contains("Tier 1/Crew Race/Slider [slider 2 of 0..8]", Run("show Tier 1"));
+
+		// The mission mode shows its banner, and GO RACE takes no tap there.
+		Tap("Tier 1/MISSION");
+		Assert.Equal(MatchupManager.RaceType.MISSION, Matchup.raceType);
+		Assert.Same(race.MissionBanner, race.RaceModeBanner.sprite);
+		Assert.Contains("nothing happens", Run("click Tier 1/GO RACE"));
+		Assert.Equal(1, Application.loadedLevel);
 	}
 
 	[Fact]
@@ -145,7 +152,7 @@ public class RaceMenuTests : RaceMenuTest
 		Assert.Same(crew, Menus.currentMenu);
 		Host.Advance(4);
 		// Tier 1: boss 2 is next; tier 2: the crew beaten, the leader is raced again for his second slot.
-		Assert.Equal(tier == 1 ? "I am boss 2 of Street Kings. Think you can beat me?" : "Rematch! This time I win.", Text(crew, "Boss/TextPanel/Text"));
+		Assert.Equal(tier == 1 ? "I am boss 2 of Night Runners. Think you can beat me?" : "Rematch! This time I win.", Text(crew, "Boss/TextPanel/Text"));
 		Empty(10 - fuel);
 		Tap("Crew Race Tier " + tier + "/GO RACE");
 		Assert.Equal(fuel - spent, Values.playerData.fuelAvailable);
@@ -156,9 +163,9 @@ public class RaceMenuTests : RaceMenuTest
 	}
 
 	[Theory]
-	[InlineData(true, 5, 3, "Three times! Street Kings bows to you.")]
+	[InlineData(true, 5, 3, "Three times! Night Runners bows to you.")]
 	[InlineData(false, 2, 0, "Boss 2 is down! 2 to go before the leader.")]
-	[InlineData(false, 5, 3, "Three times! Street Kings bows to you.")]
+	[InlineData(false, 5, 3, "Three times! Night Runners bows to you.")]
 	public void AfterABossRaceTheCrewSaysHowItWentAndNextGoesToTheMainMenu(bool lost, int beaten, int wins, string line)
 	{
 		Returning((data, tut) => { data.tier1DefeatedBoss = beaten; data.tier1BossWins = wins; });
@@ -168,13 +175,31 @@ public class RaceMenuTests : RaceMenuTest
 		Host.Advance(1);
 		Menu crew = Menus.CrewRaceMenuTier1;
 		string said = Text(crew, "Boss/TextPanel/Text");
-		if (lost) Assert.Contains(said, new[] { "Too slow! Tune your car and come back.", "Ha! Street Kings is out of your league." });
+		if (lost) Assert.Contains(said, new[] { "Too slow! Tune your car and come back.", "Ha! Night Runners is out of your league." });
 		else Assert.Equal(line, said);
 		// The whole crew beaten three times opens the next tier.
 		Assert.Equal(beaten == 5 && wins == 3, Values.unlockedTier);
 		Tap("Crew Race Tier 1/NEXT");
 		Assert.Same(Menus.MainMenu, Menus.currentMenu);
 		Assert.False(Values.comingFromPostRace);
+	}
+
+	[Fact]
+	public void OlderCrewScreenShowsTheTiersBossesAndItsChallengeRacesTheNextBoss()
+	{
+		Returning((data, tut) => data.tier1DefeatedBoss = 1);
+		Tap("CREW ROSTER");
+		string shown = Run("show Crew Roster");
+		Assert.Contains("Crew Name: \"NIGHT RUNNERS\"", shown);
+		Assert.Contains("Crew Tier: \"Tier 1\"", shown);
+		Assert.Contains("Boss 4/Name: \"BOSS 4\"", shown);
+		NewCrewRaceController roster = Find<NewCrewRaceController>();
+		Assert.Equal(new[] { true, false, false, false }, roster._bossesDefeatedField.Select(f => f.gameObject.activeSelf));
+		Assert.Equal("Tier 1 Beaten Boss 1", roster._bossesAvatarField[0].sprite.name);
+		Tap("Crew Roster/Race!");
+		Assert.Equal("Boss 2", Matchup.enemyCar.name);
+		Assert.Equal(9, Values.playerData.fuelAvailable);
+		Assert.Equal("GamePlay Tokio", Application.loadedLevelName);
 	}
 
 	[Fact]

@@ -77,6 +77,19 @@ public class ShowroomTests : RaceMenuTest
 	}
 
 	[Fact]
+	public void DuringTheTutorialATierTwoCarOpensItsPage()
+	{
+		Returning((data, tut) => { tut.isTutorial = true; tut.boughtCar = tut.playedTrain = true; });
+		Tap("Tutorial Popup 12/OK");
+		Tap("PICK A CAR");
+		Tap("Car Picker/Muscle");
+		ShowRoom room = Find<ShowRoom>();
+		Assert.Same(room, Menus.currentMenu);
+		Assert.Equal(Values.Tier2Cars.Single(c => c.CarName == "Muscle").PremiumCost.ToString(), Text(room, "Gold Price"));
+		Assert.True(Active(room, "Buy Both Panel"));
+	}
+
+	[Fact]
 	public void ClassicDealerStepsThroughATiersCarsAndBuysThroughItsConfirmation()
 	{
 		Veteran();
