@@ -477,7 +477,7 @@ public static partial class Scenes
 		roster._tier3FacesOff = Arts("Tier 3 Beaten Boss ", 4);
 		roster._tier1Names = roster._tier2Names = roster._tier3Names = Enumerable.Range(1, 4).Select(i => "BOSS " + i).ToArray();
 		roster._crewsLogos = Arts("Crew Logo ", 3);
-		roster._crewsNames = new[] { "NIGHT RUNNERS", "CITY CREW", "HARBOUR CREW" };
+		roster._crewsNames = new[] { "STREET WOLVES", "NIGHT RIDERS", "SPEED DEMONS" };
 		roster.crewLogoField = Comp<Image>(cr, "Crew Logo");
 		roster.crewNameField = Label(cr, "Crew Name");
 		roster.crewTierField = Label(cr, "Crew Tier");

@@ -152,7 +152,7 @@ public class RaceMenuTests : RaceMenuTest
 		Assert.Same(crew, Menus.currentMenu);
 		Host.Advance(4);
 		// Tier 1: boss 2 is next; tier 2: the crew beaten, the leader is raced again for his second slot.
-		Assert.Equal(tier == 1 ? "I am boss 2 of Night Runners. Think you can beat me?" : "Rematch! This time I win.", Text(crew, "Boss/TextPanel/Text"));
+		Assert.Equal(tier == 1 ? "I am boss 2 of Street Wolves. Think you can beat me?" : "Rematch! This time I win.", Text(crew, "Boss/TextPanel/Text"));
 		Empty(10 - fuel);
 		Tap("Crew Race Tier " + tier + "/GO RACE");
 		Assert.Equal(fuel - spent, Values.playerData.fuelAvailable);
@@ -163,9 +163,9 @@ public class RaceMenuTests : RaceMenuTest
 	}
 
 	[Theory]
-	[InlineData(true, 5, 3, "Three times! Night Runners bows to you.")]
+	[InlineData(true, 5, 3, "Three times! Street Wolves bows to you.")]
 	[InlineData(false, 2, 0, "Boss 2 is down! 2 to go before the leader.")]
-	[InlineData(false, 5, 3, "Three times! Night Runners bows to you.")]
+	[InlineData(false, 5, 3, "Three times! Street Wolves bows to you.")]
 	public void AfterABossRaceTheCrewSaysHowItWentAndNextGoesToTheMainMenu(bool lost, int beaten, int wins, string line)
 	{
 		Returning((data, tut) => { data.tier1DefeatedBoss = beaten; data.tier1BossWins = wins; });
@@ -175,7 +175,7 @@ public class RaceMenuTests : RaceMenuTest
 		Host.Advance(1);
 		Menu crew = Menus.CrewRaceMenuTier1;
 		string said = Text(crew, "Boss/TextPanel/Text");
-		if (lost) Assert.Contains(said, new[] { "Too slow! Tune your car and come back.", "Ha! Night Runners is out of your league." });
+		if (lost) Assert.Contains(said, new[] { "Too slow! Tune your car and come back.", "Ha! Street Wolves is out of your league." });
 		else Assert.Equal(line, said);
 		// The whole crew beaten three times opens the next tier.
 		Assert.Equal(beaten == 5 && wins == 3, Values.unlockedTier);
@@ -190,7 +190,7 @@ public class RaceMenuTests : RaceMenuTest
 		Returning((data, tut) => data.tier1DefeatedBoss = 1);
 		Tap("CREW ROSTER");
 		string shown = Run("show Crew Roster");
-		Assert.Contains("Crew Name: \"NIGHT RUNNERS\"", shown);
+		Assert.Contains("Crew Name: \"STREET WOLVES\"", shown);
 		Assert.Contains("Crew Tier: \"Tier 1\"", shown);
 		Assert.Contains("Boss 4/Name: \"BOSS 4\"", shown);
 		NewCrewRaceController roster = Find<NewCrewRaceController>();
