@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>J7 upgrades, J8 imported parts, J9 paint, J10 decals, from the main menu scene.</summary>
-public class CustomizeTests : GameTest
+public class CustomizeTests : PlayerTest
 {
 	const BaseUpgrade.TYPE ENGINE = BaseUpgrade.TYPE.ENGINE, INTAKE = BaseUpgrade.TYPE.INTAKE;
 
@@ -189,9 +189,7 @@ public class CustomizeTests : GameTest
 			// The game quits; the part arrives before the next start, and the main menu attaches it.
 			Run("quit");
 			Thread.Sleep(1100);
-			Host.Reset();
-			Scenes.Register();
-			Start();
+			Restart();
 			Host.Advance(1.5f);
 			Open("Play");
 		}
@@ -209,9 +207,7 @@ public class CustomizeTests : GameTest
 
 		// The fitted stage and the rating survive a restart.
 		Run("quit");
-		Host.Reset();
-		Scenes.Register();
-		Start();
+		Restart();
 		Assert.Equal(3, Car.getFittedUpgradeStage(INTAKE));
 		Assert.Equal(3, Saved().fittedIntake);
 		Assert.Equal(rating, Car.FittedRating);
