@@ -249,6 +249,10 @@ public class CarDealerShoowRoom : Menu
 			paintsPanel = mainContainerPanel.transform.Search("Paints Menu").gameObject;
 		}
 
+		if (listener == null) {
+			listener = transform.Search("Elements").gameObject.GetComponent<SnapListener>();
+		}
+
 		// The spawner is switched off except during the tutorial before the first car is bought.
 		if (!Singleton<PersistentValues>.Instance.tutorialData.isTutorial ||
 			(Singleton<PersistentValues>.Instance.tutorialData.isTutorial &&

@@ -39,7 +39,7 @@ public class CustomizePaintMenu : Menu {
 			_persistentValues = PersistentValues.Instance;
 			costPanel = Extensions.Search(transform, "Cost Panel").gameObject;
 
-			if (selectedCar == null)
+			if (selectedCar == null || selectedCar.ModelName != _persistentValues.userSelectedCar.CarName)
 			{
 					foreach (Car car in _persistentValues.playerData.purchasedCars)
 					{

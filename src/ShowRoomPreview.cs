@@ -164,6 +164,11 @@ public class ShowRoomPreview : MonoBehaviour {
 	}
 
 	private IEnumerator LoadCar(GameObject go) {
+		// A car without a model opens the garage empty, so the load ends and its callback runs.
+		if (go == null) {
+			rotateOpen();
+			yield break;
+		}
 
 		yield return _carModel = Instantiate(go, carSpawnPoint.transform.position, carSpawnPoint.transform.rotation) as GameObject;
 

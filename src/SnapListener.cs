@@ -26,7 +26,7 @@ public class SnapListener : MonoBehaviour {
 			// Page 0 is tier 1, page 1 is tier 2, and so on.
 			carDealerController.selectedCarTier = index + 1;
 		}
-		if (paintController != null) {
+		if (paintController != null && index < ButtonsList.Count) {
 			// The button's name is passed as the colour value.
 			paintController.setCarColor(ButtonsList[index].name);
 		}

@@ -270,6 +270,26 @@ public class CustomizeTests : PlayerTest
 	}
 
 	[Fact]
+	public void PaintOpensOnTheColourOfTheCarSelectedSinceTheLastVisit()
+	{
+		Veteran("t1 1 Rally", "t1 2 Hatch");
+		Host.Advance(2);
+		Open("Play");
+		Open("CUSTOMIZE");
+		Open("PAINT");
+		Run("click 0,74,230", "click BUY COLOR", "click YES");
+		Open("BACK");
+		Open("BACK");
+		Open("MY GARAGE");
+		Open("City Hatch");
+		Open("CUSTOMIZE");
+		Open("PAINT");
+		// The Hatch's own white, which it owns, not the Rally's blue.
+		Assert.Equal(255, Find<CustomizePaintMenu>().defaultCarColor.b);
+		Assert.False(Shown("Paint Menu/Cost Panel"));
+	}
+
+	[Fact]
 	public void DecalsAreBoughtWithCashOrGoldFittedAndRemoved()
 	{
 		BuyFirstCar();
