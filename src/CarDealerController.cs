@@ -39,9 +39,10 @@ public class CarDealerController : Menu
         // SelectCarTier returns early if tier 1 was already selected, so this call does not reset
         // the list.
         SelectCarTier(1);
+        _showingCar = 0;
 
-        // Needed when the tier was unchanged and SelectCarTier did not show a car; carsInTier must
-        // not be empty.
+        // Needed when the tier was unchanged and SelectCarTier did not show its first car;
+        // carsInTier must not be empty.
         carSpot.showCarByName(carsInTier[_showingCar].CarName, false);
 
         checkPurchasedCar();

@@ -412,9 +412,8 @@ public class CarDealerShoowRoom : Menu
 
     private void configureColor(){
         // Random.Range with int arguments excludes the upper bound, so index runs
-        // 0..colors.Length-2 and the last entry of colors is never picked; with 7 entries index is
-        // 0..5.
-        int index = UnityEngine.Random.Range(0, colors.Length - 1);
+        // 0..colors.Length-1 and any entry of colors can be picked; with 7 entries index is 0..6.
+        int index = UnityEngine.Random.Range(0, colors.Length);
         // The paint snap is offset by one from the colors array, so colors[index] is shown at snap
         // position index + 1.
         paintSnaps.focusOnIndex(index + 1);

@@ -461,6 +461,7 @@ public class UpgradesMenuController : Menu {
 		}
 		
 		OnStageChanged();
+		_persistentValues.SaveGameData();
 	}// ends partImported
 	
 	
@@ -543,8 +544,8 @@ public class UpgradesMenuController : Menu {
 		selectedUpgrade = upgType;
 		_selectedUpgradeStage = level;
 		
-		// When the named car is not the current one, it only becomes selected.
-		// setPurchasedUpgradeStage is applied only when the current car already matches.
+		// When the named car is not the current one, it becomes selected and held, and then gets
+		// the stage.
 		if( _userSelectedCar != null ){
 			if( _userSelectedCar.CarName == carName ){
 				_userSelectedCar.setPurchasedUpgradeStage(selectedUpgrade, _selectedUpgradeStage);
@@ -556,6 +557,8 @@ public class UpgradesMenuController : Menu {
 						_persistentValues.setUserSelectedCar(i);
 					}
 				}
+				_userSelectedCar = _persistentValues.userSelectedCar;
+				_userSelectedCar.setPurchasedUpgradeStage(selectedUpgrade, _selectedUpgradeStage);
 			}
 		}
 		else{
