@@ -116,9 +116,8 @@ public class AssetBundleManager : MonoBehaviour {
 		// keyed on URL and version, so raising version forces a new download.
 		var www = WWW.LoadFromCacheOrDownload (pack.path + pack.originalFileName + ".unity3d", pack.version);
 		yield return www;
-		// Fails on a request error, or when no bundle came back and the connectivity probe fails
-		// too; the probe runs only when error is empty.
-		if (!string.IsNullOrEmpty(www.error) || (!HasInternetConnection() && www.assetBundle == null)){
+		// Fails on a request error, or when no bundle came back.
+		if (!string.IsNullOrEmpty(www.error) || www.assetBundle == null){
 			Debug.Log("LoadSpritePackAssetBundle ERROR");
 			ShowConnectionError();
 			www.Dispose();
@@ -156,7 +155,7 @@ public class AssetBundleManager : MonoBehaviour {
 		SetDownloadingFiles(true);
 		var www = WWW.LoadFromCacheOrDownload (pack.path + pack.originalFileName + ".unity3d", pack.version);
 		yield return www;
-		if (!string.IsNullOrEmpty(www.error) || (!HasInternetConnection() && www.assetBundle == null)){
+		if (!string.IsNullOrEmpty(www.error) || www.assetBundle == null){
 			Debug.Log("LoadCubeMapAssetBundle ERROR");
 			ShowConnectionError();
 			www.Dispose();
@@ -189,7 +188,8 @@ public class AssetBundleManager : MonoBehaviour {
 		Analytics.gua.sendEventHit ("AssetBundleLoad", "Start Rio");
 			inDownload = true;
 			// Registered so the retry delegate can re-run the whole city load; removed only on
-			// success.
+			// success. Taken out first, so a retry that runs it again does not register it twice.
+			retryDelegate -= LoadRio;
 			retryDelegate += LoadRio;
 			// Cleared at the start so a failure from an earlier load does not mark this one as
 			// failed.
@@ -234,6 +234,7 @@ public class AssetBundleManager : MonoBehaviour {
 		Analytics.gua.sendEventHit ("AssetBundleLoad", "Start Tokyo");
 			inDownload = true;
 			// Same flow as loadRio, using packs 1, 4 and 7.
+			retryDelegate -= LoadTokyo;
 			retryDelegate += LoadTokyo;
 			hasConnectionError = false;
 			Debug.Log ("Start download Tokyo 1");
@@ -270,6 +271,7 @@ public class AssetBundleManager : MonoBehaviour {
 		Analytics.gua.sendEventHit ("AssetBundleLoad", "Start Dubai");
 			inDownload = true;
 			// Same flow as loadRio, using packs 2, 5 and 8.
+			retryDelegate -= LoadDubai;
 			retryDelegate += LoadDubai;
 			hasConnectionError = false;
 			yield return StartCoroutine (LoadMainTextureAssetBundle (2));
@@ -309,7 +311,7 @@ public class AssetBundleManager : MonoBehaviour {
 		SetDownloadingFiles(true);
 		var www = WWW.LoadFromCacheOrDownload (pack.path + pack.originalFileName + ".unity3d", pack.version);
 		yield return www;
-		if (!string.IsNullOrEmpty(www.error) || (!HasInternetConnection() && www.assetBundle == null)){
+		if (!string.IsNullOrEmpty(www.error) || www.assetBundle == null){
 			Debug.Log("LoadLightmapAssetBundle ERROR");
 			ShowConnectionError();
 			www.Dispose();
@@ -365,7 +367,7 @@ public class AssetBundleManager : MonoBehaviour {
 		SetDownloadingFiles(true);
 		var www = WWW.LoadFromCacheOrDownload (pack.path + pack.originalFileName + ".unity3d", pack.version);
 		yield return www;
-		if (!string.IsNullOrEmpty(www.error) || (!HasInternetConnection() && www.assetBundle == null)){
+		if (!string.IsNullOrEmpty(www.error) || www.assetBundle == null){
 			Debug.Log("LoadMainTextureAssetBundle ERROR");
 			ShowConnectionError();
 			www.Dispose();

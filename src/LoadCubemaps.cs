@@ -47,6 +47,8 @@ public class LoadCubemaps : MonoBehaviour {
 	/// </summary>
 	public void SetCubemaps(){
 		// Registered so a retry can re-run the cubemap load; removed only after a successful load.
+		// Taken out first, so a retry that runs it again does not register it twice.
+		AssetBundleManager.instance.retryDelegate -= instance.SetCubemaps;
 		AssetBundleManager.instance.retryDelegate += instance.SetCubemaps;
 		// This flag is shared with the city loads, so clearing it here also clears their error
 		// state.
@@ -116,6 +118,8 @@ public class LoadCubemaps : MonoBehaviour {
 	/// Applies the loaded cubemap to the stored cars.
 	/// </summary>
 	private void CubemapLoaded(){
+		// From here on, cars that register get the cubemap at once; after a failure they stay queued.
+		loaded = cubemap != null;
 		foreach (GameObject car in carsToSet) {
 			SetCubemapToCar(car);
 		}

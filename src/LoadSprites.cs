@@ -24,7 +24,9 @@ public class LoadSprites : MonoBehaviour
     {
         Analytics.gua.sendEventHit("AssetBundleLoad", "Start UI Sprites");
         counter = 0;
-        // The hook is removed again only once every chain ends without a connection error.
+        // The hook is removed again only once every chain ends without a connection error. It is
+        // taken out first, so a retry that runs SetSprites again does not register it twice.
+        AssetBundleManager.instance.retryDelegate -= instance.SetSprites;
         AssetBundleManager.instance.retryDelegate += instance.SetSprites;
         AssetBundleManager.instance.hasConnectionError = false;
         foreach (LoadAssetBundleTexture sprite in sprites)

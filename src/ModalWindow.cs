@@ -64,7 +64,8 @@ public class ModalWindow : MonoBehaviour {
 		
 		// Old listeners are cleared first because the window is reused, so earlier callbacks do
 		// not fire again. closePanel is added after the caller's action, so that action runs
-		// before the window hides.
+		// before the window hides. Button 1 is shown again, as the text-only overload may hide it.
+		button1.gameObject.SetActive(true);
 		button1.onClick.RemoveAllListeners();
 		if (btn1Action != null)
 		{
@@ -94,7 +95,7 @@ public class ModalWindow : MonoBehaviour {
 		this.dialogue.text = dialogue;
 		
 		// In this overload, a null first action hides button 1 to make a single-button dialog.
-		// Button 1 is not reactivated by the portrait overload.
+		// The portrait overload shows button 1 again.
 		button1.onClick.RemoveAllListeners();
 		if (btn1Action != null)
 		{

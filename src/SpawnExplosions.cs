@@ -22,7 +22,7 @@ public class SpawnExplosions : MonoBehaviour {
             Vector3 pos = Input.mousePosition;
             // ScreenToWorldPoint needs a depth, so spawns appear 10 units in front of the camera.
             pos.z = 10.0f;
-            pos = GetComponent<Camera>().ScreenToWorldPoint(pos);
+            pos = viewCamera.ScreenToWorldPoint(pos);
 
             GameObject go = Instantiate(prefab) as GameObject;
             go.transform.localPosition = pos;

@@ -38,6 +38,12 @@ public class DownloadTests : GameTest
 		}
 		Assert.Equal(new[] { "tier1_banner", "tier2_banner", "tier3_banner" }, Banners());
 		Assert.Equal("dubai_sky", Name(GameObject.Find("Reflective Floor").GetComponent<Renderer>().material.GetTexture("_Cube")));
+		// A car that comes in after the cube map has loaded gets it at once.
+		GameObject late = new GameObject("Late Car");
+		late.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Uno/Reflective"));
+		late.AddComponent<CubemapTarget>();
+		Host.RunFrames(1);
+		Assert.Equal("dubai_sky", Name(late.GetComponent<Renderer>().material.GetTexture("_Cube")));
 		Assert.Equal("tokyo_buildings", Name(Manager.myCache.TextureCache[1]));
 		Assert.Null(Manager.retryDelegate);
 		Assert.False(Manager.thisCanvas.activeSelf);

@@ -37,6 +37,10 @@ public class SceneBehaviourTests : GameTest
 		string exceptions = Exceptions(() =>
 		{
 			Start();
+			// An explosion spawner on an object without a camera looks through the side camera.
+			SpawnExplosions spawner = New<SpawnExplosions>("Side Explosions");
+			spawner.viewCamera = Named("CameraSide").GetComponent<Camera>();
+			spawner.prefab = Named("Explosion");
 			// A returning player (the splash waits for a tap), with an audio root kept from before.
 			Values.tutorialData.isTutorial = false;
 			keptAudio = New<Fabric.FabricManager>("Kept Audio").gameObject;
@@ -170,6 +174,10 @@ public class SceneBehaviourTests : GameTest
 		Assert.DoesNotContain("Button 1", Run("show \"Modal Window\""));
 		Run("click \"Modal Window/Button 2\"");
 		Assert.Equal((1, 1), (yes, no));
+		// The portrait popup after it shows its first button again.
+		ModalWindow.Instance().ShowPopup(null, "Boss", "Crew", "Race me?", () => yes++, null, "RACE", "LATER");
+		Run("click \"Modal Window/Button 1\"");
+		Assert.Equal((2, 1), (yes, no));
 
 		MenuManager mm = Find<MenuManager>();
 		ConfirmationPopup popup = Named("Confirmation Popup").GetComponent<ConfirmationPopup>();
