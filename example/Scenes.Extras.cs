@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -40,8 +39,6 @@ public static partial class Scenes
 	/// </summary>
 	public static void AddDownloads(GameObject root)
 	{
-		LocalWeb.Register();
-
 		// The overlay and the loaders stand at the scene root: the results screen switches the
 		// main canvas off while they start after a race.
 		GameObject canvas = Obj("Downloads Canvas");
@@ -260,33 +257,5 @@ public class CubemapTarget : MonoBehaviour
 	void Start()
 	{
 		if (LoadCubemaps.instance != null) LoadCubemaps.instance.SetCar(gameObject);
-	}
-}
-
-/// <summary>
-/// Stands in for the web the game's connectivity probe asks (AssetBundleManager.HasInternetConnection):
-/// every http and https request made through WebRequest is answered here with an empty page, so no
-/// run reaches an outside address.
-/// </summary>
-public class LocalWeb : IWebRequestCreate
-{
-	public static void Register()
-	{
-#pragma warning disable SYSLIB0014
-		WebRequest.RegisterPrefix("http://", new LocalWeb());
-		WebRequest.RegisterPrefix("https://", new LocalWeb());
-#pragma warning restore SYSLIB0014
-	}
-
-	public WebRequest Create(Uri uri) { return new Request(); }
-
-	class Request : WebRequest
-	{
-		public override WebResponse GetResponse() { return new Response(); }
-	}
-
-	class Response : WebResponse
-	{
-		public override Stream GetResponseStream() { return new MemoryStream(); }
 	}
 }
