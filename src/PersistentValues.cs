@@ -115,10 +115,19 @@ public class PersistentValues : Singleton<PersistentValues>
 		}
 
 		// userAvailableCars is filled in the same order as purchasedCars, so index i means the
-		// same car in both lists; configureCar depends on this.
+		// same car in both lists; configureCar depends on this. A saved car that is no longer
+		// among the resources is dropped from the save, and the selected index follows its car.
 		for (int i = 0; i < playerData.purchasedCars.Count; i++)
 		{
-			userAvailableCars.Add(Resources.Load<ScriptableCar>("Cars/standard/" + playerData.purchasedCars[i].CompleteName));
+			ScriptableCar car = Resources.Load<ScriptableCar>("Cars/standard/" + playerData.purchasedCars[i].CompleteName);
+			if (car == null)
+			{
+				if (i < _userSelectedCarIndex)
+					_userSelectedCarIndex--;
+				playerData.purchasedCars.RemoveAt(i--);
+				continue;
+			}
+			userAvailableCars.Add(car);
 			configureCar(i);
 		}
 
@@ -303,8 +312,8 @@ public class PersistentValues : Singleton<PersistentValues>
 	}
 
 	/// <summary>
-	/// This rewrites both the primary and the backup files with defaults. The in-memory playerData,
-	/// missionsManager and tutorialData keep their current values.
+	/// This rewrites both the primary and the backup files with defaults and makes them the
+	/// in-memory playerData, missionsManager and tutorialData, so a later save keeps the reset.
 	/// </summary>
 	public void resetSavedData()
 	{
@@ -320,6 +329,9 @@ public class PersistentValues : Singleton<PersistentValues>
 		Serializer.SaveSerializableObjectToFile<TutorialData>(newTutorial, Application.persistentDataPath + "/tutorial.txt");
         Serializer.SaveSerializableObjectToFile<TutorialData>(newTutorial, Application.persistentDataPath + "/BackupTutorial.txt");
 
+		playerData = newSavedData;
+		missionsManager = newMissionsManager;
+		tutorialData = newTutorial;
 	}
 
 	/// <summary>
@@ -439,12 +451,16 @@ public class PersistentValues : Singleton<PersistentValues>
 		return "None";
 	}
 	
+	/// <summary>
+	/// color may be on either scale, 0 to 1 or 0 to 255; it is saved on the 0 to 255 scale.
+	/// </summary>
 	public void setCarColor(string carName, Color color)
 	{
+		color = ColorUtilities.convert_if_255_format(color);
 		for (int i = 0; i < playerData.purchasedCars.Count; i++)
 		{
 			if (playerData.purchasedCars[i].ModelName == carName)
-				playerData.purchasedCars[i].carColor = new CarColor((int)color.r,(int)color.g,(int)color.b);
+				playerData.purchasedCars[i].carColor = new CarColor(Mathf.RoundToInt(color.r * 255),Mathf.RoundToInt(color.g * 255),Mathf.RoundToInt(color.b * 255));
 		}
 		Singleton<PersistentValues>.Instance.SaveGameData();
 	}

@@ -55,8 +55,8 @@ public class SpawnerRotation : MonoBehaviour {
 			if (_persistentValues.userAvailableCars.Count > 0) {
 				
 				// Asking for the car already shown does nothing, so no reload or re-render
-				// happens.
-				if (lastSpawnedCar == _persistentValues.userAvailableCars [index].CarName) {
+				// happens. A name showCarByName only recorded, with no car standing, still spawns.
+				if (lastSpawnedCar == _persistentValues.userAvailableCars [index].CarName && _showingCar != null) {
 					return;
 				}
 				

@@ -54,8 +54,8 @@ public class SaveTests : PlayerTest
 		Assert.Single(Values.playerData.purchasedCars);
 		Assert.Equal(70, Serializer.LoadSerializableObjectFromFile<PlayerSavedData>(SaveFile("savedCars.txt")).playerXP);
 
-		// Reset rewrites every file with defaults; the next start is a new game.
-		Run("call PersistentValues resetSavedData");
+		// Reset rewrites every file with defaults, which a pause after it keeps; the next start is a new game.
+		Run("call PersistentValues resetSavedData", "pause");
 		foreach (string file in new[] { "savedCars.txt", "BackupSavedCars.txt" })
 			Assert.Empty(Serializer.LoadSerializableObjectFromFile<PlayerSavedData>(SaveFile(file)).purchasedCars);
 		Assert.True(Serializer.LoadSerializableObjectFromFile<TutorialData>(SaveFile("tutorial.txt")).isTutorial);
@@ -66,6 +66,17 @@ public class SaveTests : PlayerTest
 		// A damaged backup can't be restored.
 		File.WriteAllText(SaveFile("BackupSavedCars.txt"), "<PlayerSavedData");
 		Assert.Contains("error", Run("call PersistentValues restoreDataBackUp"));
+	}
+
+	[Fact]
+	public void CarColourIsSavedOnTheGameScaleFromEitherScale()
+	{
+		Veteran();
+		Values.setCarColor("Rally", new Color(0.5f, 0.25f, 1f));
+		CarColor saved = Values.playerData.purchasedCars[0].carColor;
+		Assert.Equal(new[] { 128, 64, 255 }, new[] { saved.Red, saved.Green, saved.Blue });
+		Values.setCarColor("Rally", ConstantValues.CAR_COLOR_LIST[3]);
+		Assert.Equal(ConstantValues.CAR_COLOR_LIST[3], Values.getCarColor("Rally"));
 	}
 
 	[Fact]

@@ -100,6 +100,27 @@ public class StartTests : PlayerTest
 	}
 
 	[Fact]
+	public void ASavedCarGoneFromTheGameIsDroppedAndTheSelectedCarKept()
+	{
+		Veteran("t1 1 Rally", "t1 2 Hatch", "t1 3 Coupe");
+		Values.setUserSelectedCar(2);
+		Values.playerData.purchasedCars[0].CompleteName = "t1 9 Gone";
+		Values.SaveGameData();
+		Restart();
+		Assert.Equal(new[] { "Hatch", "Coupe" }, Values.userAvailableCars.Select(c => c.CarName));
+		Assert.Equal("Coupe", Values.userSelectedCar.CarName);
+	}
+
+	[Fact]
+	public void GarageSpotShowsTheSelectedCarAfterItsNameWasAskedForBeforeAnyCarStood()
+	{
+		Veteran();
+		Run("call Car Spawner showCarByName Rally");
+		ToMainMenu();
+		Assert.StartsWith("Rally(", Menus.spawner.showingCar.name);
+	}
+
+	[Fact]
 	public void MenusOpenAndGoBackAlongThePoolShowingTheTopBarAsTheyAsk()
 	{
 		Veteran();
