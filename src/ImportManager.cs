@@ -66,10 +66,11 @@ public class ImportManager : Singleton<ImportManager> {
 	}
 
 	private void UpdateTimes() {
-		for(int i = 0; i < PersistentValues.Instance.playerData.importingParts.Count; i++){
+		// Backwards, as a delivered entry is removed from its list while the loop walks it.
+		for(int i = PersistentValues.Instance.playerData.importingParts.Count - 1; i >= 0; i--){
 			GetTimeFor(PersistentValues.Instance.playerData.importingParts[i]);
 		}
-		for(int i = 0; i < _importingCars.Count; i++){
+		for(int i = _importingCars.Count - 1; i >= 0; i--){
 			GetTimeFor(_importingCars[i]);
 		}
 		if(PersistentValues.Instance.playerData.fuelAvailable < PersistentValues.Instance.fuelTankLimit)
@@ -125,17 +126,17 @@ public class ImportManager : Singleton<ImportManager> {
 		return true;
 	}
 	/// <summary>
-	/// Removing by index inside a forward loop skips the element that slides into the removed slot,
-	/// so two adjacent matches can leave one behind.
+	/// Removes every entry with the given complete name; the loops run backwards so that a removal
+	/// skips no entry.
 	/// </summary>
 	public bool UnRegisterPart(string carName){
-		for(int i = 0; i < PersistentValues.Instance.playerData.importingCars.Count; i++)
+		for(int i = PersistentValues.Instance.playerData.importingCars.Count - 1; i >= 0; i--)
 		{
 			if(PersistentValues.Instance.playerData.importingCars[i].completeName == carName){
 				PersistentValues.Instance.playerData.importingCars.Remove(PersistentValues.Instance.playerData.importingCars[i]);
 			}
 		}
-		for(int i = 0; i < _importingCars.Count; i++)
+		for(int i = _importingCars.Count - 1; i >= 0; i--)
 		{
 			if(_importingCars[i].completeName == carName){
 				_importingCars.Remove(_importingCars[i]);
@@ -288,11 +289,10 @@ public class ImportManager : Singleton<ImportManager> {
 				secondsPassed = secondsPassed -secondsNeded;
 				quotaForFuel++;
 			}
-			// AddSeconds returns a new DateTime and the result is not stored, so the leftover
-			// seconds are dropped and the next period starts now.
+			// The leftover seconds are kept: the next period started that many seconds ago.
 			PersistentValues.Instance.playerData.fuelSpentTime = DateTime.Now;
 			if(secondsPassed > 0)
-				PersistentValues.Instance.playerData.fuelSpentTime.AddSeconds(secondsPassed);
+				PersistentValues.Instance.playerData.fuelSpentTime = PersistentValues.Instance.playerData.fuelSpentTime.AddSeconds(-secondsPassed);
 			PersistentValues.Instance.playerData.fuelAvailable = PersistentValues.Instance.playerData.fuelAvailable + quotaForFuel;
 			if(PersistentValues.Instance.playerData.fuelAvailable > PersistentValues.Instance.fuelTankLimit)
 				PersistentValues.Instance.playerData.fuelAvailable = PersistentValues.Instance.fuelTankLimit;

@@ -620,12 +620,12 @@ public class MenuManager : MonoBehaviour
             else
             {
                 timeDif += _persistantValues.playerData.accumTime;
-                _persistantValues.playerData.accumTime = 0;
+                _persistantValues.playerData.accumTime = timeDif % ConstantValues.MINUTES_FOR_FUEL_REFILL;
                 // Elapsed minutes plus carried time are divided by MINUTES_FOR_FUEL_REFILL with
-                // integer division, so a partial interval earns nothing. The fuel spent this
+                // integer division, so a partial interval earns nothing yet. The fuel spent this
                 // session is then subtracted. For example, if the interval is 30, 70 minutes with
-                // 2 fuel spent gives 70/30 - 2 = 0 units, and the 10 leftover minutes are not
-                // carried forward because accumTime was just reset.
+                // 2 fuel spent gives 70/30 - 2 = 0 units, and the 10 leftover minutes are banked
+                // in accumTime for the next unit.
                 int result = ((int)timeDif / ConstantValues.MINUTES_FOR_FUEL_REFILL) - _persistantValues.playerData.fuelSpentInSession;
                 result += _persistantValues.playerData.fuelAvailable;
                 // The result is clamped to 0..fuelTankLimit, so a large offline gap can fill the

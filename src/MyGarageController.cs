@@ -77,6 +77,7 @@ public class MyGarageController : Menu{
 					tempCarButton.carMark = iteratingCar.BaseStats.Mark;
 					tempCarButton.carName= iteratingCar.CarName;
 					tempCarButton.Configure();
+					tempCarButton.makeSelected(Singleton<PersistentValues>.Instance.userSelectedCar.CarName.Equals(iteratingCar.CarName));
 				}
 				// Only newly created buttons are added, so the list holds each button once across
 				// repeated OnEnable calls.
@@ -121,6 +122,7 @@ public class MyGarageController : Menu{
 					tempCarButton.carMark = iteratingCar.BaseStats.Mark;
 					tempCarButton.carName= iteratingCar.CarName;
 					tempCarButton.Configure();
+					tempCarButton.makeSelected(Singleton<PersistentValues>.Instance.userSelectedCar.CarName.Equals(iteratingCar.CarName));
 				}
 				carsButtonsList.Add(tempButton);
 			}
@@ -164,6 +166,7 @@ public class MyGarageController : Menu{
 					tempCarButton.carMark = iteratingCar.BaseStats.Mark;
 					tempCarButton.carName= iteratingCar.CarName;
 					tempCarButton.Configure();
+					tempCarButton.makeSelected(Singleton<PersistentValues>.Instance.userSelectedCar.CarName.Equals(iteratingCar.CarName));
 				}
 				carsButtonsList.Add(tempButton);
 			}

@@ -97,14 +97,14 @@ public static class ShopTests
 
 		/// <summary>
 		/// A start after minutes away: each 7 minutes bring a unit, less the units spent in the last
-		/// session, capped at the tank; under 7 minutes (with those banked before) bank the minutes.
+		/// session, capped at the tank; the minutes left over (with those banked before) are banked.
 		/// minutes -1: a save that never had a session, which fills the tank.
 		/// </summary>
 		[Theory]
-		[InlineData(30, 3, 1, 0, 6, 0)]
+		[InlineData(30, 3, 1, 0, 6, 2)]
 		[InlineData(200, 3, 0, 0, 10, 0)]
 		[InlineData(5, 3, 0, 0, 3, 5)]
-		[InlineData(5, 3, 0, 3, 4, 0)]
+		[InlineData(5, 3, 0, 3, 4, 1)]
 		[InlineData(7, 2, 5, 0, 2, 0)]
 		[InlineData(-1, 3, 0, 0, 10, 0)]
 		public void OfflineMinutesRefillTheTank(int minutes, int fuel, int spent, double banked, int expected, double bankedAfter)
@@ -137,7 +137,7 @@ public static class ShopTests
 			Data.fuelSpentTime = spent;
 			Host.Advance(1.2f);
 			Assert.Equal(expected, Data.fuelAvailable);
-			// A refill starts the next period now; no refill leaves it running.
+			// A refill starts the next period with the minutes left over; no refill leaves it running.
 			Assert.Equal(expected == fuel, Data.fuelSpentTime == spent);
 			Assert.Contains("Amount: \"" + expected + "\"", Run("show Top Panel"));
 		}
