@@ -251,7 +251,7 @@ public class AnimatedCrewRaceMenu : Menu
         //If we loosed against a crew boss entonces tenemos que ir mostrando secuencialmente uno a uno
         if (_persistentValues.loosedAgainstCrewBoss)
         {
-            if (_defeatedBosses <= 4)
+            if (_defeatedBosses < 4)
             {
                 if (_defeatedBosses == 0)
                 {
@@ -364,6 +364,7 @@ public class AnimatedCrewRaceMenu : Menu
     private void processBossStatus()
     {
         //Hacer todas las animaciones de bienvenida
+        timesChecked = 1;
         InvokeRepeating("AnimatedOpening", 0.35f, 0.35f);
     }
 

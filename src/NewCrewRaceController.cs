@@ -45,10 +45,8 @@ public class NewCrewRaceController : Menu {
 		// Order matters: fillBossFaces sets every face, checkBossStatus then overwrites the
 		// defeated ones, and the dialog depends on the counts.
 		fillBossFaces ();
-		// setBossDialog reads _defeatedBosses and _bossWins before checkBossStatus refreshes them,
-		// so it sees the values from the previous activation.
-		setBossDialog ();
 		checkBossStatus ();
+		setBossDialog ();
 
 		
 		prepareCrewStyle ();
@@ -180,9 +178,8 @@ public class NewCrewRaceController : Menu {
 				// Final boss losses use two IDs per tier starting at 100, e.g. tier 3 gives 104.
 				dialogID = finalBossLost + ((_selectedTier-1)*2);
 				
-				// The integer overload of Random.Range excludes its maximum, so this always adds
-				// 0.
-				dialogID += UnityEngine.Random.Range(0,1);
+				// The integer overload of Random.Range excludes its maximum, so this adds 0 or 1.
+				dialogID += UnityEngine.Random.Range(0,2);
 			}else{
 				
 				if (_defeatedBosses <= 4) {

@@ -184,6 +184,39 @@ public class RaceMenuTests : RaceMenuTest
 		Assert.False(Values.comingFromPostRace);
 	}
 
+	/// <summary>Whether the animator at the path below the menu got the trigger since the menu last went active.</summary>
+	static bool Triggered(Component menu, string path, string trigger)
+	{
+		Animator animator = SceneKit.Find(menu.gameObject, path).GetComponent<Animator>();
+		object triggers = typeof(Animator).GetField("m_Triggers", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(animator);
+		return ((System.Collections.Generic.HashSet<string>)triggers).Contains(trigger);
+	}
+
+	[Theory]
+	[InlineData(1, "Gang/GangMember2", "OpenAlone")]
+	[InlineData(4, "Boss/Slots/BossSlot_1", "SetOn")]
+	public void TheCrewOpensOnEveryVisitAndAfterALostRaceShowsWhoIsNext(int beaten, string next, string trigger)
+	{
+		Returning((data, tut) => data.tier1DefeatedBoss = beaten);
+		Tap("RACE");
+		// Each visit before a race opens the bosses one by one, the beaten ones as beaten.
+		for (int visit = 0; visit < 2; visit++)
+		{
+			Tap("Tier 1/CREW");
+			Tap("Tier 1/GO RACE");
+			Host.Advance(4);
+			Assert.Equal(beaten < 4, Triggered(Menus.CrewRaceMenuTier1, "Gang/GangMember1", "OpenDefeated"));
+			Tap("Crew Race Tier 1/BACK");
+		}
+		// Lost to boss 2, he comes on alone again; lost to the leader, his win slots show.
+		Tap("Tier 1/CREW");
+		Tap("Tier 1/GO RACE");
+		Tap("Crew Race Tier 1/GO RACE");
+		Drive(false);
+		Tap("CONTINUE");
+		Assert.True(Triggered(Menus.CrewRaceMenuTier1, next, trigger));
+	}
+
 	[Fact]
 	public void OlderCrewScreenShowsTheTiersBossesAndItsChallengeRacesTheNextBoss()
 	{
@@ -193,6 +226,7 @@ public class RaceMenuTests : RaceMenuTest
 		Assert.Contains("Crew Name: \"STREET WOLVES\"", shown);
 		Assert.Contains("Crew Tier: \"Tier 1\"", shown);
 		Assert.Contains("Boss 4/Name: \"BOSS 4\"", shown);
+		Assert.Contains("Dialog: \"I am boss 2 of Street Wolves. Think you can beat me?\"", shown);
 		NewCrewRaceController roster = Find<NewCrewRaceController>();
 		Assert.Equal(new[] { true, false, false, false }, roster._bossesDefeatedField.Select(f => f.gameObject.activeSelf));
 		Assert.Equal("Tier 1 Beaten Boss 1", roster._bossesAvatarField[0].sprite.name);
