@@ -79,8 +79,8 @@ public class spawnerCar : MonoBehaviour
 		
 		int lightSize = 0;
 		
-		// Length stops at 7, but an eighth range is read below.
-		if (data.BaseStats.lightsRange7 != 0) {
+		if (data.BaseStats.lightsRange8 != 0) {
+			lightSize = 8;} else if (data.BaseStats.lightsRange7 != 0) {
 			lightSize = 7;} else if (data.BaseStats.lightsRange6 != 0) {
 			lightSize = 6;} else if (data.BaseStats.lightsRange5 != 0) {
 			lightSize = 5;} else if (data.BaseStats.lightsRange4 != 0) {
@@ -105,13 +105,13 @@ public class spawnerCar : MonoBehaviour
 			stats.IdealRatioToleranceForLights.SetValue (data.BaseStats.lightsRange6, 5);}
 		if (data.BaseStats.lightsRange7 != 0) {
 			stats.IdealRatioToleranceForLights.SetValue (data.BaseStats.lightsRange7, 6);}
-		// The eighth value shares index 6 and overwrites the seventh when both are set.
 		if (data.BaseStats.lightsRange8 != 0) {
-			stats.IdealRatioToleranceForLights.SetValue (data.BaseStats.lightsRange8, 6);}
+			stats.IdealRatioToleranceForLights.SetValue (data.BaseStats.lightsRange8, 7);}
 		
 		int idealRatioSize = 0;
 		
-		if (data.BaseStats.idealRatio7 != 0) {
+		if (data.BaseStats.idealRatio8 != 0) {
+			idealRatioSize = 8;} else if (data.BaseStats.idealRatio7 != 0) {
 			idealRatioSize = 7;} else if (data.BaseStats.idealRatio6 != 0) {
 			idealRatioSize = 6;} else if (data.BaseStats.idealRatio5 != 0) {
 			idealRatioSize = 5;} else if (data.BaseStats.idealRatio4 != 0) {
@@ -137,12 +137,12 @@ public class spawnerCar : MonoBehaviour
 		if (data.BaseStats.idealRatio7 != 0) {
 			stats.IdealRatio.SetValue (data.BaseStats.idealRatio7, 6);}
 		if (data.BaseStats.idealRatio8 != 0) {
-			// Same rule: the eighth ratio overwrites index 6.
-			stats.IdealRatio.SetValue (data.BaseStats.idealRatio8, 6);}
+			stats.IdealRatio.SetValue (data.BaseStats.idealRatio8, 7);}
 		
 		int perfectTol = 0;
 		
-		if (data.BaseStats.perfectTolerance7 != 0) {
+		if (data.BaseStats.perfectTolerance8 != 0) {
+			perfectTol = 8;} else if (data.BaseStats.perfectTolerance7 != 0) {
 			perfectTol = 7;} else if (data.BaseStats.perfectTolerance6 != 0) {
 			perfectTol = 6;} else if (data.BaseStats.perfectTolerance5 != 0) {
 			perfectTol = 5;} else if (data.BaseStats.perfectTolerance4 != 0) {
@@ -168,8 +168,7 @@ public class spawnerCar : MonoBehaviour
 		if (data.BaseStats.perfectTolerance7 != 0) {
 			stats.IdealRatioToleranceForPerfect.SetValue (data.BaseStats.perfectTolerance7, 6);}
 		if (data.BaseStats.perfectTolerance8 != 0) {
-			// Same rule for the perfect tolerance: the eighth value lands at index 6.
-			stats.IdealRatioToleranceForPerfect.SetValue (data.BaseStats.perfectTolerance8, 6);}
+			stats.IdealRatioToleranceForPerfect.SetValue (data.BaseStats.perfectTolerance8, 7);}
 		
 		// Widens the good window by half on every spawn. The field is not reset here, so calling
 		// this twice compounds it.

@@ -279,6 +279,22 @@ public class RaceTests : RaceTest
 		Assert.Equal(Color.white, Body("Enemy").color);
 	}
 
+	[Theory]
+	[InlineData(0.9f)] // the seventh values stay beside the eighth
+	[InlineData(0f)]   // without seventh values the eighth still has its place
+	public void EighthIdealRatioAndTolerancesOfTheCarDataAreKept(float seventh)
+	{
+		ScriptableBaseStats data = Resources.Load<ScriptableCar>("Cars/standard/t3 2 Supercar").BaseStats;
+		data.idealRatio7 = data.lightsRange7 = data.perfectTolerance7 = seventh;
+		data.idealRatio8 = 0.95f;
+		data.lightsRange8 = data.perfectTolerance8 = 0.2f;
+		RaceScene("t3 2 Supercar", TRAIN);
+		CarStats stats = GameObject.FindWithTag("Player").GetComponent<CarStats>();
+		Assert.Equal(new[] { seventh, 0.95f }, stats.IdealRatio.Skip(6));
+		Assert.Equal(new[] { seventh, 0.2f }, stats.IdealRatioToleranceForLights.Skip(6));
+		Assert.Equal(new[] { seventh * 1.25f, 0.2f * 1.25f }, stats.IdealRatioToleranceForPerfect.Skip(6));
+	}
+
 	[Fact]
 	public void J15_ResultsPayTheRaceAndTheMenuShowsIt()
 	{
@@ -451,12 +467,14 @@ public class RaceTests : RaceTest
 	{
 		UnityEngine.Random.seed = 3;
 		OwnCar(tutorialDone: true);
+		Values.setCarDecal("Rally", "flames"); // the garage car's decal pays nothing in the daily car
 		GoRace("daily");
 		Assert.Equal(1, Values.playerData.dailyRacesToday);
 		Assert.Equal("Player: " + Matchup.playerCar.CarName, GameObject.FindWithTag("Player").name);
 		Drive();
 		Assert.Equal("You Win!", Text("Result"));
 		Assert.Equal("500", Text("Race Price"));
+		Assert.Equal("0", Text("Decal Bonus"));
 		Assert.False(Commands.Matches("Restart").Single().GetComponent<Button>().interactable);
 		Host.RunFrames(1);
 		Assert.Equal(1, Values.playerData.consecutiveDailyRaces);
