@@ -885,17 +885,19 @@ public class RaceResultsController : MonoBehaviour
         int perfectShiftsPricce = _persistentValues.PerfectShiftCounter * 15;
         int goodShiftsPricce = _persistentValues.GoodShiftCounter * 10;
 
-        // No car is selected yet in the tutorial race before the first purchase: no decal.
-        string decal = _persistentValues.userSelectedCar == null ? "None" : _persistentValues.getCarDecal(_persistentValues.userSelectedCar.CarName);
+        // In Daily races the player drives the matchup's car, not the garage selection. No car is
+        // selected yet in the tutorial race before the first purchase: no decal.
+        ScriptableCar drivenCar = _matchupManager.raceType == MatchupManager.RaceType.DAILY ? _matchupManager.playerCar : _persistentValues.userSelectedCar;
+        string decal = drivenCar == null ? "None" : _persistentValues.getCarDecal(drivenCar.CarName);
         // "None" is the no-decal value. If no decal name matches, the bonus stays at its default
         // of 0.
         if(decal != "None")
         {
-            for (int i = 0; i < _persistentValues.userSelectedCar.availableDecals.Length; i++)
+            for (int i = 0; i < drivenCar.availableDecals.Length; i++)
             {
-                if (_persistentValues.userSelectedCar.availableDecals[i].Name == decal)
+                if (drivenCar.availableDecals[i].Name == decal)
                 {
-                    decalBonusamnt = _persistentValues.userSelectedCar.availableDecals[i].RaceBonus;
+                    decalBonusamnt = drivenCar.availableDecals[i].RaceBonus;
                 }
             }
         }
