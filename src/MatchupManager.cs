@@ -119,9 +119,9 @@ public class MatchupManager : Singleton<MatchupManager> {
         // upper bound, so the result is 0 to Length-1.
         int rand = Random.Range(0, easyCars[tier].Length);
         Debug.Log("Easy Train Opponent: " + rand);
-        // Rerolls until the index differs from the last training opponent. With only one car in
-        // the pool and last index 0, this never ends.
-        while (rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
+        // Rerolls until the index differs from the last training opponent; a pool of one car has
+        // no other index to reroll to.
+        while (easyCars[tier].Length > 1 && rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
         {
             rand = Random.Range(0, easyCars[tier].Length);
             Debug.Log("Easy Train Opponent: " + rand);
@@ -138,7 +138,7 @@ public class MatchupManager : Singleton<MatchupManager> {
     {
         int rand = Random.Range(0, mediumCars[tier].Length);
         Debug.Log("Medium Train Opponent: " + rand);
-        while (rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
+        while (mediumCars[tier].Length > 1 && rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
         {
             rand = Random.Range(0, mediumCars[tier].Length);
             Debug.Log("Medium Train Opponent: " + rand);
@@ -153,7 +153,7 @@ public class MatchupManager : Singleton<MatchupManager> {
     {
         int rand = Random.Range(0, hardCars[tier].Length);
         Debug.Log("Hard Train Opponent: " + rand);
-        while (rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
+        while (hardCars[tier].Length > 1 && rand == Singleton<PersistentValues>.Instance.playerData.lastTrainOpponentIndex)
         {
             rand = Random.Range(0, hardCars[tier].Length);
             Debug.Log("Hard Train Opponent: " + rand);

@@ -1005,14 +1005,14 @@ public class ScriptableCar : ScriptableObject
         _nitroBoostPower = BaseStats.BaseNitrousPower;
 
         //ADD
-        if (_fittedEngine > -1 && Upgrade_values.EngineUpgrades.Count >= _fittedEngine)  //engine
+        if (_fittedEngine > -1 && Upgrade_values.EngineUpgrades.Count > _fittedEngine)  //engine
         {
             // The int cast applies before the multiply. A Value of 12.7 adds 12 to nM and 120 to
             // RPMmax.
             _upgradednM += (int)Upgrade_values.EngineUpgrades[_fittedEngine].Value;
             _upgradedRPMmax += (int)Upgrade_values.EngineUpgrades[_fittedEngine].Value * 10;
         }
-        if (_fittedTurbo > -1 && Upgrade_values.TurboUpgrades.Count >= _fittedTurbo) //turbo
+        if (_fittedTurbo > -1 && Upgrade_values.TurboUpgrades.Count > _fittedTurbo) //turbo
         {
             // Engine, turbo and intake stack, each adding its own stage value on top of the
             // others.
@@ -1024,23 +1024,23 @@ public class ScriptableCar : ScriptableObject
             _upgradednM += (int)Upgrade_values.IntakeUpgrades[_fittedIntake].Value;
             _upgradedRPMmax += (int)Upgrade_values.IntakeUpgrades[_fittedIntake].Value * 10;
         }
-        if (_fittedTires > -1 && Upgrade_values.TiresUpgrades.Count >= _fittedTires)
+        if (_fittedTires > -1 && Upgrade_values.TiresUpgrades.Count > _fittedTires)
         {
             // Grip is a float, so fractional tire values are kept, unlike the int casts above.
             _upgradedGrip += Upgrade_values.TiresUpgrades[_fittedTires].Value;
         }
 
-        if (_fittedBody > -1 && Upgrade_values.BodyUpgrades.Count >= _fittedBody) 
+        if (_fittedBody > -1 && Upgrade_values.BodyUpgrades.Count > _fittedBody) 
         {
             // Body values lower the weight and transmission values lower the transmission figure.
             // Both are subtracted, not added.
             _upgradedWeigth -= (int)Upgrade_values.BodyUpgrades[_fittedBody].Value;
         }
-        if (_fittedTransmition > -1 && Upgrade_values.TransmitionUpgrades.Count >= _fittedTransmition)
+        if (_fittedTransmition > -1 && Upgrade_values.TransmitionUpgrades.Count > _fittedTransmition)
         {
             _upgradedTransmition -= Upgrade_values.TransmitionUpgrades[_fittedTransmition].Value;
         }
-        if (_fittedNitro > -1 && Upgrade_values.NitroUpgrades.Count >= _fittedNitro)
+        if (_fittedNitro > -1 && Upgrade_values.NitroUpgrades.Count > _fittedNitro)
         {
             // Stages 0 and 1 only extend the duration. From stage 2 on, the duration gain stays at
             // stage 1's value and the stage's own value goes to power. For example, stage 3 adds

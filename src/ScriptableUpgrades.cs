@@ -198,8 +198,8 @@ public class ScriptableUpgrades : ScriptableObject {
         } else if (Tier == 3) {
             TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 4, 12341, timeMin, importCost));
             TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 8, 24667, timeMin, importCost));
-            TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 9, 12489, 5, importCost));
-            TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 10, 26845, 7, 12, 3));
+            TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 9, 36995, 5, importCost));
+            TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 10, 59181, 7, 12, 3));
             TurboUpgrades.Add(chargeUpgrade(BaseUpgrade.TYPE.TURBO, 13, 73968, 9, 12, 3));
         }
         IntakeUpgrades.Clear();

@@ -61,6 +61,9 @@ public class spawnerEnemy : spawnerCar
 							} else {
 								isWhite = true;
 							}
+							if (data.forcedDecal != null) {
+								carDecal = data.forcedDecal;
+							}
 								// When no decal is forced, a random decal from the train set is
 								// picked half the time.
 								if (data.forcedDecal == null && UnityEngine.Random.value >= 0.5) {
