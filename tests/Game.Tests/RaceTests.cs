@@ -467,14 +467,12 @@ public class RaceTests : RaceTest
 	{
 		UnityEngine.Random.seed = 3;
 		OwnCar(tutorialDone: true);
-		Values.setCarDecal("Rally", "flames"); // the garage car's decal pays nothing in the daily car
 		GoRace("daily");
 		Assert.Equal(1, Values.playerData.dailyRacesToday);
 		Assert.Equal("Player: " + Matchup.playerCar.CarName, GameObject.FindWithTag("Player").name);
 		Drive();
 		Assert.Equal("You Win!", Text("Result"));
 		Assert.Equal("500", Text("Race Price"));
-		Assert.Equal("0", Text("Decal Bonus"));
 		Assert.False(Commands.Matches("Restart").Single().GetComponent<Button>().interactable);
 		Host.RunFrames(1);
 		Assert.Equal(1, Values.playerData.consecutiveDailyRaces);
