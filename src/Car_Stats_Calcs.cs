@@ -17,10 +17,10 @@ public static class Car_Stats_Calcs {
         }
 
         // Tier multipliers are 1 → 0.01, 2 → 0.012 and 3 → 0.016, and any other tier uses 0.01.
-        float multiplicador = (float)(1.0f  / 100);
-        if (Tier == 1) { multiplicador = (float)(1.0f / 100); }
-        else if (Tier == 2) { multiplicador = (float)(1.2f / 100); }
-        else if (Tier == 3) { multiplicador = (float)(1.6f / 100); }
+        float multiplicador = 1.0f / 100;
+        if (Tier == 1) { multiplicador = 1.0f / 100; }
+        else if (Tier == 2) { multiplicador = 1.2f / 100; }
+        else if (Tier == 3) { multiplicador = 1.6f / 100; }
 
         // Each ratio is divided by its gear number, so {3.0, 2.0, 1.5} gives 3 + 1 + 0.5 = 4.5. An
         // empty array gives 0, so power comes out 0.
