@@ -1010,19 +1010,19 @@ public class ScriptableCar : ScriptableObject
             // The int cast applies before the multiply. A Value of 12.7 adds 12 to nM and 120 to
             // RPMmax.
             _upgradednM += (int)Upgrade_values.EngineUpgrades[_fittedEngine].Value;
-            _upgradedRPMmax += (int)Upgrade_values.EngineUpgrades[_fittedEngine].Value * 10;
+            _upgradedRPMmax += (int)Upgrade_values.EngineUpgrades[_fittedEngine].Value * (int)ConstantValues.RPM_MODIFIER_FOR_UPDATES_VALUES;
         }
         if (_fittedTurbo > -1 && Upgrade_values.TurboUpgrades.Count > _fittedTurbo) //turbo
         {
             // Engine, turbo and intake stack, each adding its own stage value on top of the
             // others.
             _upgradednM += (int)Upgrade_values.TurboUpgrades[_fittedTurbo].Value;
-            _upgradedRPMmax += (int)Upgrade_values.TurboUpgrades[_fittedTurbo].Value * 10;
+            _upgradedRPMmax += (int)Upgrade_values.TurboUpgrades[_fittedTurbo].Value * (int)ConstantValues.RPM_MODIFIER_FOR_UPDATES_VALUES;
         }
         if (_fittedIntake > -1 && Upgrade_values.getUpgradesAmnt(BaseUpgrade.TYPE.INTAKE) >= _fittedIntake)
         {
             _upgradednM += (int)Upgrade_values.IntakeUpgrades[_fittedIntake].Value;
-            _upgradedRPMmax += (int)Upgrade_values.IntakeUpgrades[_fittedIntake].Value * 10;
+            _upgradedRPMmax += (int)Upgrade_values.IntakeUpgrades[_fittedIntake].Value * (int)ConstantValues.RPM_MODIFIER_FOR_UPDATES_VALUES;
         }
         if (_fittedTires > -1 && Upgrade_values.TiresUpgrades.Count > _fittedTires)
         {
