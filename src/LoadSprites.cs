@@ -52,8 +52,7 @@ public class LoadSprites : MonoBehaviour
         {
             yield return wait.Current;
         }
-        Sprite sprite = wait.Current as Sprite;
-        image.sprite = sprite;
+        image.sprite = wait.Current as Sprite;
         
         if (followup != null)
         {
