@@ -278,9 +278,8 @@ public class ImportManager : Singleton<ImportManager> {
 	/// minutes passed with a 10-minute period gives 2 units and 5 minutes left over.
 	/// </summary>
 	private void GetFuelTime() {
-		DateTime dtime = DateTime.Now;
-		TimeSpan ts = (dtime - PersistentValues.Instance.playerData.fuelSpentTime);
-		int secondsPassed = (int)ts.TotalSeconds;
+		TimeSpan timeSpent = (DateTime.Now - PersistentValues.Instance.playerData.fuelSpentTime);
+		int secondsPassed = (int)timeSpent.TotalSeconds;
 		int secondsNeded = (int)ConstantValues.FUEL_REFILL_TIME.TotalSeconds;
 		if(secondsPassed >= secondsNeded){
 			int quotaForFuel = 0;
