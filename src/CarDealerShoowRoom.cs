@@ -830,7 +830,7 @@ public class CarDealerShoowRoom : Menu
 				}                
             }
 
-			Singleton<ImportManager>.Instance.UnRegisterPart(_showingCar.name);
+			Singleton<ImportManager>.Instance.UnRegisterCar(_showingCar.name);
 		}
         
 		// The asset is loaded by the car's object name from Cars/standard/, so a car whose asset

@@ -129,16 +129,16 @@ public class ImportManager : Singleton<ImportManager> {
 	/// Removes every entry with the given complete name; the loops run backwards so that a removal
 	/// skips no entry.
 	/// </summary>
-	public bool UnRegisterPart(string carName){
+	public bool UnRegisterCar(string completeName){
 		for(int i = PersistentValues.Instance.playerData.importingCars.Count - 1; i >= 0; i--)
 		{
-			if(PersistentValues.Instance.playerData.importingCars[i].completeName == carName){
+			if(PersistentValues.Instance.playerData.importingCars[i].completeName == completeName){
 				PersistentValues.Instance.playerData.importingCars.Remove(PersistentValues.Instance.playerData.importingCars[i]);
 			}
 		}
 		for(int i = _importingCars.Count - 1; i >= 0; i--)
 		{
-			if(_importingCars[i].completeName == carName){
+			if(_importingCars[i].completeName == completeName){
 				_importingCars.Remove(_importingCars[i]);
 			} 
 		}
@@ -204,7 +204,7 @@ public class ImportManager : Singleton<ImportManager> {
 	}
 	/// <summary>
 	/// Only the local list is trimmed here; the saved importingCars list keeps the car until
-	/// UnRegisterPart(string) removes it.
+	/// UnRegisterCar removes it.
 	/// </summary>
 	private void GetTimeFor(ImportedCar car){
 		TimeSpan timeSpent = DateTime.Now.Subtract(car.purchasedDate);

@@ -225,7 +225,7 @@ public class MyGarageController : Menu{
 		tempCar.purchasedColors.Add (importedCar.carColor);
 
 		Singleton<PersistentValues>.Instance.playerData.purchasedCars.Add (tempCar);
-		Singleton<ImportManager>.Instance.UnRegisterPart (importedCar.completeName);
+		Singleton<ImportManager>.Instance.UnRegisterCar (importedCar.completeName);
 		// The new car was just appended, so its index is Count - 1.
 		Singleton<PersistentValues>.Instance.setUserSelectedCar (Singleton<PersistentValues>.Instance.userAvailableCars.Count - 1);
 		

@@ -221,7 +221,7 @@ public class ShowRoom : Menu {
 		Car finishedCar = new Car (showingCar.name, showingCar.CarName, new CarColor ((int)_carColor.r, (int)_carColor.g, (int)_carColor.b));
 		PersistentValues.Instance.playerData.purchasedCars.Add (finishedCar);
 		// Delivered now: the pending import goes, so the car does not arrive a second time.
-		ImportManager.Instance.UnRegisterPart (showingCar.name);
+		ImportManager.Instance.UnRegisterCar (showingCar.name);
 
 		PersistentValues.Instance.setUserSelectedCar (PersistentValues.Instance.userAvailableCars.Count - 1);
 
