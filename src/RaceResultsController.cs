@@ -629,10 +629,10 @@ public class RaceResultsController : MonoBehaviour
             {
                 // Holds the progress before this win, so the price is for the step just beaten.
                 // Progress stops at the step count.
-                int _aux = 0;
+                int beatenStep = 0;
                 if (_matchupManager.selectedTier == 1)
                 {
-                    _aux = _persistentValues.playerData.tier1LadderProgress;
+                    beatenStep = _persistentValues.playerData.tier1LadderProgress;
                     if (_persistentValues.playerData.tier1LadderProgress < _matchupManager.Tier1LadderSteps)
                     {
                         _persistentValues.playerData.tier1LadderProgress += 1;
@@ -640,7 +640,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 2)
                 {
-                    _aux = _persistentValues.playerData.tier2LadderProgress;
+                    beatenStep = _persistentValues.playerData.tier2LadderProgress;
                     if (_persistentValues.playerData.tier2LadderProgress < _matchupManager.Tier2LadderSteps)
                     {
                         _persistentValues.playerData.tier2LadderProgress += 1;
@@ -648,7 +648,7 @@ public class RaceResultsController : MonoBehaviour
                 }
                 else if (_matchupManager.selectedTier == 3)
                 {
-                    _aux = _persistentValues.playerData.tier3LadderProgress;
+                    beatenStep = _persistentValues.playerData.tier3LadderProgress;
                     if (_persistentValues.playerData.tier3LadderProgress < _matchupManager.Tier3LadderSteps)
                     {
                         _persistentValues.playerData.tier3LadderProgress += 1;
@@ -657,7 +657,7 @@ public class RaceResultsController : MonoBehaviour
 
                 // This is the only ladder progress update on a win. A later ladder loss reads the
                 // raised value as its lose-table index.
-                racePriceAmnt = _matchupManager.getLadderRacePrice(_matchupManager.selectedTier, _aux);
+                racePriceAmnt = _matchupManager.getLadderRacePrice(_matchupManager.selectedTier, beatenStep);
 
             }
             else if (_matchupManager.raceType == MatchupManager.RaceType.TRAIN)
@@ -750,26 +750,26 @@ public class RaceResultsController : MonoBehaviour
 
                 // consecutiveDailyRaces is used as a direct index into the daily table, so each
                 // table needs an entry for every count it can reach.
-                int _aux = _persistentValues.playerData.consecutiveDailyRaces;
-                Debug.Log("Consecutive Daily Races: " + _aux + " / Selected Tier: " + _persistentValues.userSelectedCar.Tier);
+                int streak = _persistentValues.playerData.consecutiveDailyRaces;
+                Debug.Log("Consecutive Daily Races: " + streak + " / Selected Tier: " + _persistentValues.userSelectedCar.Tier);
 
                 // The daily table comes from achievedChapter, not from the car's tier. Chapters
                 // above 3 pay no race price.
                 if(_persistentValues.playerData.achievedChapter == 1){
-                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier1DailyRewards[_aux];
+                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier1DailyRewards[streak];
                 }else if(_persistentValues.playerData.achievedChapter == 2){
-                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier2DailyRewards[_aux];
+                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier2DailyRewards[streak];
                 }else if(_persistentValues.playerData.achievedChapter == 3){
-                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier3DailyRewards[_aux];
+                    racePriceAmnt = Singleton<RaceRewards>.Instance.tier3DailyRewards[streak];
                 }else{
                     Debug.Log("Daily Win Rewards not yet implemented for tier 4 and 5");
                 }
 
                 // Premium coins for the daily streak: the 3rd and 6th consecutive race (index 2
                 // and 5) give 1, the 9th and 12th give 2, and any other count gives none.
-                if(_aux+1 == 3 || _aux+1 == 6){
+                if(streak+1 == 3 || streak+1 == 6){
                     dailyHardReward = 1;
-                }else if(_aux+1 == 9 || _aux+1 == 12){
+                }else if(streak+1 == 9 || streak+1 == 12){
                     dailyHardReward = 2;
                 }
             }
@@ -907,24 +907,24 @@ public class RaceResultsController : MonoBehaviour
         goodShifts.text = goodShiftsPricce.ToString();
         decalBonus.text = decalBonusamnt.ToString();
 
-        int _ray = racePriceAmnt + perfectStartPricce + perfectShiftsPricce + goodShiftsPricce + decalBonusamnt;
+        int totalMoney = racePriceAmnt + perfectStartPricce + perfectShiftsPricce + goodShiftsPricce + decalBonusamnt;
         // successVideoWatch reads the payout back from this text, so it has to stay a plain
         // integer.
-        TotalMoneyBonus.text = _ray.ToString(); 
+        TotalMoneyBonus.text = totalMoney.ToString(); 
 
         // Cleared after being read so the next race starts from zero. Do this before anything else
         // reads them.
         _persistentValues.hasPerfecStart = false;
         _persistentValues.PerfectShiftCounter = 0;
         _persistentValues.GoodShiftCounter = 0;
-        _toMoney = _fromMoney + _ray;
+        _toMoney = _fromMoney + totalMoney;
 
         // Saves the balances before the payout, for code that shows or compares what this race
         // added.
         _persistentValues.previousStandardMoney = _fromMoney;
         _persistentValues.previousGoldMoney = _persistentValues.PlayerPremiumGold;
 
-        _persistentValues.increasePlayerStandarGold(_ray);
+        _persistentValues.increasePlayerStandarGold(totalMoney);
 
         // Boss and daily premium rewards are paid in turn and reset to 0, so they are never paid
         // twice. If both are set, the daily amount is what the labels show.
@@ -1025,7 +1025,7 @@ public class RaceResultsController : MonoBehaviour
         string PostImageLink = "http://www.facebook.com/";
 
         // Concatenate the ApplicationID and the post parameters to form the dialog url.
-        string FBusurl = FeedURL + "?app_id=" + AppID +
+        string DialogURL = FeedURL + "?app_id=" + AppID +
         "&link=" + WWW.EscapeURL(AppURL) +
         "&name=" + WWW.EscapeURL(AppName) +
         "&caption=" + WWW.EscapeURL(PostCaption) +
@@ -1034,7 +1034,7 @@ public class RaceResultsController : MonoBehaviour
         "&redirect_uri=" + WWW.EscapeURL(PostImageLink);
 
         // Open the Facebook Dialog for this Application.
-        Application.OpenURL(FBusurl);
+        Application.OpenURL(DialogURL);
     }
 
 	/// <summary>
@@ -1194,23 +1194,19 @@ public class RaceResultsController : MonoBehaviour
 		}
 		else if (_matchupManager.raceType == MatchupManager.RaceType.LADDER)
 		{
-			int _aux = 0;
 			if (_matchupManager.selectedTier == 1)
 			{
-				_aux = _persistentValues.playerData.tier1LadderProgress ;
 				// Ladder progress is not raised on a loss, so the index is the step the player is
 				// still on.
-				racePriceAmnt = Singleton<RaceRewards>.Instance.tier1LadderLoseRewards[_aux];
+				racePriceAmnt = Singleton<RaceRewards>.Instance.tier1LadderLoseRewards[_persistentValues.playerData.tier1LadderProgress];
 			}
 			else if (_matchupManager.selectedTier == 2)
 			{
-				_aux = _persistentValues.playerData.tier2LadderProgress;
-				racePriceAmnt = Singleton<RaceRewards>.Instance.tier2LadderLoseRewards[_aux];
+				racePriceAmnt = Singleton<RaceRewards>.Instance.tier2LadderLoseRewards[_persistentValues.playerData.tier2LadderProgress];
 			}
 			else if (_matchupManager.selectedTier == 3)
 			{
-				_aux = _persistentValues.playerData.tier3LadderProgress;
-				racePriceAmnt = Singleton<RaceRewards>.Instance.tier3LadderLoseRewards[_aux];
+				racePriceAmnt = Singleton<RaceRewards>.Instance.tier3LadderLoseRewards[_persistentValues.playerData.tier3LadderProgress];
 			}
 
 		}
