@@ -36,7 +36,7 @@ public class spawnerCar : MonoBehaviour
 		
 		protected void chargeBaseStats (GameObject car, ScriptableCar data)
 	{
-		CarStats stats = (CarStats)car.GetComponent<CarStats> ();
+		CarStats stats = car.GetComponent<CarStats> ();
 		
 		
 		
@@ -216,10 +216,8 @@ public class spawnerCar : MonoBehaviour
 		
 		stats.MaxVelocityInRace = data.maxVelocityInRace;
 		
-		CarControl contr = (CarControl)car.GetComponent<CarControl> ();
-		
 		// CarControl copies the stats only here, so this has to come after every assignment.
-		contr.reInitStats ();
+		car.GetComponent<CarControl> ().reInitStats ();
 	}
 	
 	protected void chargeStatsWithFittedUpgrades (GameObject car, ScriptableCar data)
@@ -228,7 +226,7 @@ public class spawnerCar : MonoBehaviour
 		chargeBaseStats (car, data);
 		// Must run before the upgraded fields are read.
 		data.calculateCarStats ();
-		CarStats stats = (CarStats)car.GetComponent<CarStats> ();
+		CarStats stats = car.GetComponent<CarStats> ();
 		
 		stats.Weight = data.upgradedWeigth;
 		stats.carName = data.CarName + " Fitted Upgrades: B" +
@@ -246,7 +244,7 @@ public class spawnerCar : MonoBehaviour
 				" TB" +
 				data.getFittedUpgradeStage (BaseUpgrade.TYPE.TURBO);
 
-		stats.Grip = (int)Mathf.RoundToInt (data.upgradedGrip);
+		stats.Grip = Mathf.RoundToInt (data.upgradedGrip);
 		
 		
 		stats.EngineTorque = data.upgradednM;
@@ -260,9 +258,7 @@ public class spawnerCar : MonoBehaviour
 		// Recomputed because the upgrade changes the transmission.
 		stats.setShiftPenalizationTime ();
 		
-		CarControl contr = (CarControl)car.GetComponent<CarControl> ();
-		
-		contr.reInitStats ();
+		car.GetComponent<CarControl> ().reInitStats ();
 	}
    
 }
