@@ -29,22 +29,22 @@ public class spawnerEnemy : spawnerCar
 		if (data == null) {
 				return;
 		}
-		GameObject spawn = (GameObject)  Resources.Load( "CarPrefabs/" + prefabName + "/car" ) as GameObject;
+		GameObject spawn = (GameObject)  Resources.Load( "CarPrefabs/" + prefabName + "/car" );
 		
-		GameObject player = GameObject.FindGameObjectWithTag("Enemy");
+		GameObject enemy = GameObject.FindGameObjectWithTag("Enemy");
 		
 		// An enemy already in the scene is reused without new paint, but its stats are still
 		// reloaded.
-		if(!player)
+		if(!enemy)
 		{
 			// Spawns behind the start line by a fixed z offset, at the marker's x and y.
 			Vector3 posIni = new Vector3(SpawnEnemyPos.position.x, SpawnEnemyPos.position.y, StartLine.position.z - ConstantValues.carSpawnZoffset );
-			player = Instantiate(spawn, posIni, Quaternion.identity) as GameObject;
-			player.tag = "Enemy";
+			enemy = Instantiate(spawn, posIni, Quaternion.identity) as GameObject;
+			enemy.tag = "Enemy";
 
-				Renderer foo = player.GetComponentInChildren(typeof(Renderer)) as Renderer;
+				Renderer carRenderer = enemy.GetComponentInChildren(typeof(Renderer)) as Renderer;
 	
-				if (foo != null)
+				if (carRenderer != null)
 				{
 						Color carColor = ColorUtilities.NullColor();
 						bool isWhite = false;
@@ -85,16 +85,16 @@ public class spawnerEnemy : spawnerCar
 										}
 						}
 
-								ShaderUtilities.setCarColor (foo.materials, carColor, isWhite);
-								ShaderUtilities.setCarDecal (foo.materials, carDecal);
+								ShaderUtilities.setCarColor (carRenderer.materials, carColor, isWhite);
+								ShaderUtilities.setCarDecal (carRenderer.materials, carDecal);
 							
 						}
 				}
 				
-		player.name = "Enemy: " + data.CarName;
-		chargeStatsWithFittedUpgrades( player, data );
+		enemy.name = "Enemy: " + data.CarName;
+		chargeStatsWithFittedUpgrades( enemy, data );
 		
-		CarControlCIA contr = player.GetComponent<CarControlCIA>();
+		CarControlCIA contr = enemy.GetComponent<CarControlCIA>();
 		contr.enabled = true;
 		// Perfect shift and start are always off for the AI.
 		contr.perfectShift = false;
@@ -118,7 +118,7 @@ public class spawnerEnemy : spawnerCar
 		} else if (Singleton<PersistentValues>.Instance.tutorialData.boughtCar) {
 				data = Singleton<MatchupManager>.Instance.enemyCar;
 		} else if (Singleton<PersistentValues>.Instance.tutorialData.isTutorialEnemyRace) {
-				data = (ScriptableCar)Resources.Load (ConstantValues.TUTORIAL_ENEMY) as ScriptableCar;
+				data = (ScriptableCar)Resources.Load (ConstantValues.TUTORIAL_ENEMY);
 		} else {
 				data = null;
 		}

@@ -31,7 +31,7 @@ public class spawnerPlayer : spawnerCar
 			prefabName = "nsx4player";
 		}
 
-		GameObject spawn = (GameObject) Resources.Load( "CarPrefabs/" + prefabName + "/car" ) as GameObject;
+		GameObject spawn = (GameObject) Resources.Load( "CarPrefabs/" + prefabName + "/car" );
 	    
 	    GameObject player = GameObject.FindGameObjectWithTag("Player");
 	    
@@ -41,9 +41,9 @@ public class spawnerPlayer : spawnerCar
 	    	player = Instantiate(spawn, posIni, Quaternion.identity) as GameObject;
 	    	player.tag = "Player";
 		    
-		    Renderer foo = player.GetComponentInChildren(typeof (Renderer)) as Renderer;
+		    Renderer carRenderer = player.GetComponentInChildren(typeof (Renderer)) as Renderer;
 
-				if (foo != null) {
+				if (carRenderer != null) {
 						// Falls back to the first list colour unless a branch below sets another.
 						Color carColor = ConstantValues.CAR_COLOR_LIST [0];
 						bool isWhite = false;
@@ -67,8 +67,8 @@ public class spawnerPlayer : spawnerCar
 								carDecal = data.forcedDecal;
 						}
 
-						ShaderUtilities.setCarColor (foo.materials, carColor, isWhite);
-						ShaderUtilities.setCarDecal (foo.materials, carDecal);
+						ShaderUtilities.setCarColor (carRenderer.materials, carColor, isWhite);
+						ShaderUtilities.setCarDecal (carRenderer.materials, carDecal);
 				}
 				
 				velocityFX_1 = Instantiate(velocityPartcileSystem, new Vector3(-3, 0, 20), Quaternion.identity) as GameObject;
@@ -108,7 +108,7 @@ public class spawnerPlayer : spawnerCar
 								data = Singleton<PersistentValues>.Instance.userSelectedCar;
 						}
 				} else {
-						data = (ScriptableCar)Resources.Load (ConstantValues.TUTORIAL_PLAYER) as ScriptableCar;
+						data = (ScriptableCar)Resources.Load (ConstantValues.TUTORIAL_PLAYER);
 				}
 		} else {
 				if (Singleton<MatchupManager>.Instance.raceType == MatchupManager.RaceType.DAILY) {
