@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class nitroDebugAdvice : MonoBehaviour 
 {
 	
-	private CarControl enemyCar;
+	private CarControl playerCar;
 	private Text texto;
 	
 	// Use this for initialization
@@ -22,20 +22,19 @@ public class nitroDebugAdvice : MonoBehaviour
 		// Cleared every frame, so the text only shows while nitro is active.
 		texto.text = string.Empty;
 		
-		if (enemyCar == null)
+		if (playerCar == null)
 		{
-			// Looks up the Player tag despite the field name. It retries each frame until that car
-			// exists.
-			GameObject enemyOBJ = GameObject.FindGameObjectWithTag("Player");
+			// Looks up the Player tag. It retries each frame until that car exists.
+			GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
 			
-			if(enemyOBJ)
+			if(playerObject)
 			{
-				enemyCar = enemyOBJ.GetComponent<CarControl>();
+				playerCar = playerObject.GetComponent<CarControl>();
 			}
 			return;
 		}
 		
-		if (enemyCar.usingNitro)
+		if (playerCar.usingNitro)
 		{
 			texto.text = "IA CAR TURBO!!!!";
 		}
