@@ -169,7 +169,7 @@ public class NewCrewRaceController : Menu {
 		int finalBossWinID = 0;
 		// Dialog IDs are laid out in blocks of 10 per tier, e.g. tier 2 with 1 defeated boss after
 		// a race gives 50 + 10 + 0 = 60.
-		int lossFromLastRace = 50;
+		int regularBossID = 50;
 		
 		if (comingFromPostRace) {
 			if (_persitantValues.loosedAgainstCrewBoss) {
@@ -183,7 +183,7 @@ public class NewCrewRaceController : Menu {
 			}else{
 				
 				if (_defeatedBosses <= 4) {
-					dialogID = lossFromLastRace + ((_selectedTier-1)*10) + _defeatedBosses-1;
+					dialogID = regularBossID + ((_selectedTier-1)*10) + _defeatedBosses-1;
 				}
 
 				if (_defeatedBosses == 5) {
@@ -194,7 +194,7 @@ public class NewCrewRaceController : Menu {
 		}else{
 
 			if (_defeatedBosses < 4) {
-				dialogID = lossFromLastRace + ((_selectedTier-1)*10) +_defeatedBosses;
+				dialogID = regularBossID + ((_selectedTier-1)*10) +_defeatedBosses;
 			}
 			if (_defeatedBosses == 4) {
 				dialogID = finalBossWinID + ((_selectedTier-1)*10);
