@@ -365,7 +365,7 @@ public class RaceMenuController : MonoBehaviour
         missionsProgress.minValue = 0;
         // The mission bar runs from 0 to the daily mission's objective amount.
         missionsProgress.maxValue = Singleton<PersistentValues>.Instance.missionsManager.getDailyMission().objetiveAmount;
-        missionsProgress.value = (float)Singleton<PersistentValues>.Instance.missionsManager.getDailyMission().progress;
+        missionsProgress.value = Singleton<PersistentValues>.Instance.missionsManager.getDailyMission().progress;
 
         // _rewardGo also serves as the "initialized" marker checked in setRaceType.
         _rewardGo = transform.Search("Rigth Panel").Search("Reward Field").gameObject;
