@@ -12,8 +12,8 @@ public static class CullingLayers {
 	/// </summary>
 	public static void setLayerRecursively (GameObject obj, int newLayer) {
 		obj.layer = newLayer;
-		foreach (Transform obj2 in obj.transform) {
-			setLayerRecursively (obj2.gameObject, newLayer);
+		foreach (Transform child in obj.transform) {
+			setLayerRecursively (child.gameObject, newLayer);
 		}
 	}
 }
