@@ -12,10 +12,10 @@ public class FPSCount : MonoBehaviour {
         DontDestroyOnLoad(transform.gameObject);
         // The counter survives scene loads, and a different object found under that name is
         // destroyed.
-        GameObject aux = GameObject.Find("FPSCounter_Fictor");
-        if (aux != gameObject)
+        GameObject existingCounter = GameObject.Find("FPSCounter_Fictor");
+        if (existingCounter != gameObject)
         {
-            Destroy(aux);
+            Destroy(existingCounter);
         }
     }
 
@@ -26,7 +26,7 @@ public class FPSCount : MonoBehaviour {
 	    deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
         float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
-        int thousands = (int) fps;
-        fpsText.text = "FPS: " + thousands + " RAM: " + SystemInfo.graphicsMemorySize;
+        int wholeFps = (int) fps;
+        fpsText.text = "FPS: " + wholeFps + " RAM: " + SystemInfo.graphicsMemorySize;
 	}
 }
