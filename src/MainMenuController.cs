@@ -103,9 +103,9 @@ public class MainMenuController : Menu {
 				manager.garageManager.newCarArrived(_persistentValues.importedCars[i]);
 			}
 			_showedImportedPopup = true;
-			ImportManager.ImportedCar impC = _persistentValues.importedCars[0];
+			ImportManager.ImportedCar firstCar = _persistentValues.importedCars[0];
 			_persistentValues.importedCars.Clear();
-			manager.importedCarPopup.showPopup(impC);
+			manager.importedCarPopup.showPopup(firstCar);
 		}
 		checkImportedPart();
 	}
@@ -121,9 +121,9 @@ public class MainMenuController : Menu {
 			}
 			if(!_showedImportedPopup)
 			{
-				ImportManager.ImportedPart impC = _persistentValues.importedParts[0];
+				ImportManager.ImportedPart firstPart = _persistentValues.importedParts[0];
 				_persistentValues.importedParts.Clear();
-			 	manager.importedPartPopup.ShowPopup(impC.carName, impC.upgType, impC.upgradeLevel);			
+			 	manager.importedPartPopup.ShowPopup(firstPart.carName, firstPart.upgType, firstPart.upgradeLevel);			
 			}
 		}			
 	}
