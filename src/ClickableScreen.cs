@@ -14,15 +14,15 @@ public class ClickableScreen : MonoBehaviour, IPointerClickHandler
     void Update()
     {
         timer += Time.deltaTime;
-        // After 3 s of frame time, taps are enabled; the flag keeps DoStuff from running every
+        // After 3 s of frame time, taps are enabled; the flag keeps EnableTaps from running every
         // frame.
         if(canGoToMenues == false && timer >= 3)
         {
-            DoStuff();
+            EnableTaps();
         }
     }
 
-    public void DoStuff()
+    public void EnableTaps()
     {
         this.canGoToMenues = true;
         // Text index 0 replaces the loading text once taps work.
