@@ -876,17 +876,17 @@ public class CarDealerShoowRoom : Menu
 
     public void setCarColor(string color)
     {
-        string[] array = color.Split(',');
+        string[] colorData = color.Split(',');
 
         // A string that does not split into exactly three parts leaves _carColor unchanged, and
         // the showroom is still recoloured with the previous value. int.Parse throws on a part
         // that is not a number.
-        if (array != null && array.Length == 3)
+        if (colorData != null && colorData.Length == 3)
         {
             // Color takes floats, so the parsed components stay on the 0..255 scale rather than
             // 0..1; later code casts r, g and b back to int to rebuild a CarColor, which relies on
             // this scale.
-            this._carColor = new Color(int.Parse(array[0]), int.Parse(array[1]), int.Parse(array[2]));
+            this._carColor = new Color(int.Parse(colorData[0]), int.Parse(colorData[1]), int.Parse(colorData[2]));
         }
         this._showRoom.setCarColor(this._carColor);
     }
