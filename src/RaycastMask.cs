@@ -19,12 +19,11 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter {
 		_sprite = _image.sprite;
 		RectTransform rt = transform as RectTransform;
 
-		Vector2 local2;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out local2);
-		float local_x = local2.x;
+		Vector2 pivotLocal;
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out pivotLocal);
 		// Moves the point from pivot-relative to bottom-left origin. For example, width 100 and
 		// pivot 0.5 turn local x -50 into 0.
-		Vector2 local = new Vector2(local_x + rt.pivot.x * rt.rect.width, local2.y + rt.pivot.y * rt.rect.height);
+		Vector2 local = new Vector2(pivotLocal.x + rt.pivot.x * rt.rect.width, pivotLocal.y + rt.pivot.y * rt.rect.height);
 
 		Rect r = _sprite.textureRect;
 		Rect r2 = rt.rect;
