@@ -25,8 +25,8 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter {
 		// pivot 0.5 turn local x -50 into 0.
 		Vector2 local = new Vector2(pivotLocal.x + rt.pivot.x * rt.rect.width, pivotLocal.y + rt.pivot.y * rt.rect.height);
 
-		Rect r = _sprite.textureRect;
-		Rect r2 = rt.rect;
+		Rect textureRect = _sprite.textureRect;
+		Rect rect = rt.rect;
 
 		int pixelX = 0, pixelY = 0;
 
@@ -37,27 +37,27 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter {
 			Vector4 border = _sprite.border;
 
 			if (local.x < border.x) {
-				pixelX = Mathf.FloorToInt(r.x + local.x);
-			} else if (local.x > r2.width - border.z) {
-				pixelX = Mathf.FloorToInt(r.x + r.width - (r2.width - local.x));
+				pixelX = Mathf.FloorToInt(textureRect.x + local.x);
+			} else if (local.x > rect.width - border.z) {
+				pixelX = Mathf.FloorToInt(textureRect.x + textureRect.width - (rect.width - local.x));
 			} else {
-				pixelX = Mathf.FloorToInt(r.x + border.x + (local.x - border.x) / (r2.width - border.x - border.z) * (r.width - border.x - border.z));
+				pixelX = Mathf.FloorToInt(textureRect.x + border.x + (local.x - border.x) / (rect.width - border.x - border.z) * (textureRect.width - border.x - border.z));
 			}
 
 			if (local.y < border.y) {
-				pixelY = Mathf.FloorToInt(r.y + local.y);
-			} else if (local.y > r2.height - border.w) {
-				pixelY = Mathf.FloorToInt(r.y + r.height - (r2.height - local.y));
+				pixelY = Mathf.FloorToInt(textureRect.y + local.y);
+			} else if (local.y > rect.height - border.w) {
+				pixelY = Mathf.FloorToInt(textureRect.y + textureRect.height - (rect.height - local.y));
 			} else {
-				pixelY = Mathf.FloorToInt(r.y + border.y + (local.y - border.y) / (r2.height - border.y - border.w) * (r.height - border.y - border.w));
+				pixelY = Mathf.FloorToInt(textureRect.y + border.y + (local.y - border.y) / (rect.height - border.y - border.w) * (textureRect.height - border.y - border.w));
 			}
 			break;
 
 		// Any other type scales the whole rect evenly. A 64 px wide texture rect in a 128 wide
-		// rect maps local x 64 to r.x + 32.
+		// rect maps local x 64 to textureRect.x + 32.
 		default:
-			pixelX = Mathf.FloorToInt(r.x + r.width * local.x / r2.width);
-			pixelY = Mathf.FloorToInt(r.y + r.height * local.y / r2.height);
+			pixelX = Mathf.FloorToInt(textureRect.x + textureRect.width * local.x / rect.width);
+			pixelY = Mathf.FloorToInt(textureRect.y + textureRect.height * local.y / rect.height);
 			break;
 		}
 
