@@ -34,15 +34,15 @@ public class MyGarageController : Menu{
 		GameObject tempButton;
 		MyCarButton tempCarButton;
 		foreach (ScriptableCar iteratingCar in Singleton<PersistentValues>.Instance.Tier1Cars) {
-			// Despite its name, this flag is true when a matching button already exists, and then
-			// no new button is made.
-			bool createButtonForCar = false;
+			// This flag is true when a matching button already exists, and then no new button is
+			// made.
+			bool buttonExists = false;
 			// Each existing button is refreshed and its selection bar set to match the player's
 			// currently selected car.
 			foreach(MyCarButton currentButton in carsLayout.GetComponentsInChildren<MyCarButton>()){
 				tempCarButton = currentButton.GetComponent<MyCarButton>();
 				if (iteratingCar.CarName.Equals(currentButton.carName)){
-					createButtonForCar = true;
+					buttonExists = true;
 					if(tempCarButton != null){
 						tempCarButton.CarNameField.text = iteratingCar.BaseStats.CarLargeName;
 						tempCarButton.CarTierField.text = iteratingCar.Tier.ToString();
@@ -63,7 +63,7 @@ public class MyGarageController : Menu{
 				}
 			}
 
-			if (!createButtonForCar){
+			if (!buttonExists){
 				tempButton = Instantiate (carButton) as GameObject;
 				// Reset scale after parenting, because reparenting under a scaled layout can leave
 				// an instantiated UI element with a non-unit scale.
@@ -85,11 +85,11 @@ public class MyGarageController : Menu{
 			}
 		}
 		foreach (ScriptableCar iteratingCar in Singleton<PersistentValues>.Instance.Tier2Cars) {
-			bool createButtonForCar = false;
+			bool buttonExists = false;
 			foreach(MyCarButton currentButton in carsLayout.GetComponentsInChildren<MyCarButton>()){
 				tempCarButton = currentButton.GetComponent<MyCarButton>();
 				if (iteratingCar.CarName.Equals(currentButton.carName)){
-					createButtonForCar = true;
+					buttonExists = true;
 					if(tempCarButton != null){
 						tempCarButton.CarNameField.text = iteratingCar.BaseStats.CarLargeName;
 						tempCarButton.CarTierField.text = iteratingCar.Tier.ToString();
@@ -110,7 +110,7 @@ public class MyGarageController : Menu{
 				}
 			}
 			
-			if (!createButtonForCar){
+			if (!buttonExists){
 				tempButton = Instantiate (carButton) as GameObject;
 				tempButton.transform.parent = carsLayout.transform;
 				tempButton.transform.localScale = new Vector3(1,1,1);
@@ -129,11 +129,11 @@ public class MyGarageController : Menu{
 		}
 
 		foreach (ScriptableCar iteratingCar in Singleton<PersistentValues>.Instance.Tier3Cars) {
-			bool createButtonForCar = false;
+			bool buttonExists = false;
 			foreach(MyCarButton currentButton in carsLayout.GetComponentsInChildren<MyCarButton>()){
 				tempCarButton = currentButton.GetComponent<MyCarButton>();
 				if (iteratingCar.CarName.Equals(currentButton.carName)){
-					createButtonForCar = true;
+					buttonExists = true;
 					if(tempCarButton != null){
 						tempCarButton.CarNameField.text = iteratingCar.BaseStats.CarLargeName;
 						tempCarButton.CarTierField.text = iteratingCar.Tier.ToString();
@@ -154,7 +154,7 @@ public class MyGarageController : Menu{
 				}
 			}
 			
-			if (!createButtonForCar){
+			if (!buttonExists){
 				tempButton = Instantiate (carButton) as GameObject;
 				tempButton.transform.parent = carsLayout.transform;
 				tempButton.transform.localScale = new Vector3(1,1,1);
