@@ -24,9 +24,9 @@ public class MyCarButton : MonoBehaviour {
 	
 	public void Configure(){
 		_persistantValues = Singleton<PersistentValues>.Instance;
-		GameObject temp = GameObject.FindGameObjectWithTag("MainInterfaceCanvas");
-		if (temp != null) {
-			manager = temp.GetComponent<MenuManager>();
+		GameObject mainCanvas = GameObject.FindGameObjectWithTag("MainInterfaceCanvas");
+		if (mainCanvas != null) {
+			manager = mainCanvas.GetComponent<MenuManager>();
 		}
 
 		// The tier and score are read back from the label text, so the fields must hold plain
