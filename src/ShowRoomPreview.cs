@@ -24,7 +24,7 @@ public class ShowRoomPreview : MonoBehaviour {
 	public Texture[] Marks;
 	public GameObject platformReflection;
 
-	private Color _carColor = ConstantValues.CAR_COLOR_LIST [0];
+	private Color _carColor = ConstantValues.CAR_COLOR_LIST [ConstantValues.NULL_COLOR_NUMBER];
 	public Color carColor {
 		get {
 			return _carColor;
