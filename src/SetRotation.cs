@@ -23,9 +23,9 @@ public class SetRotation : MonoBehaviour {
 		
 		Material[] mats = GetComponent<Renderer>().materials;
 		// Only the first material with a _Cube property gets the rotation matrix.
-		foreach(Material m1 in mats) {
-			if (m1.HasProperty("_Cube")) {
-				m1.SetMatrix("_Rotation", m);
+		foreach(Material material in mats) {
+			if (material.HasProperty("_Cube")) {
+				material.SetMatrix("_Rotation", m);
 				break;
 			}
 		}
