@@ -20,7 +20,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter {
 		RectTransform rt = transform as RectTransform;
 
 		Vector2 pivotLocal;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle(transform as RectTransform, sp, eventCamera, out pivotLocal);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(rt, sp, eventCamera, out pivotLocal);
 		// Moves the point from pivot-relative to bottom-left origin. For example, width 100 and
 		// pivot 0.5 turn local x -50 into 0.
 		Vector2 local = new Vector2(pivotLocal.x + rt.pivot.x * rt.rect.width, pivotLocal.y + rt.pivot.y * rt.rect.height);
