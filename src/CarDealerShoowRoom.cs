@@ -53,7 +53,7 @@ public class CarDealerShoowRoom : Menu
 
     private ScriptableCar _showingCar;
     private bool readyToInitialize;
-    private Color _carColor = ConstantValues.CAR_COLOR_LIST[0];
+    private Color _carColor = ConstantValues.CAR_COLOR_LIST[ConstantValues.NULL_COLOR_NUMBER];
 
     private string[] colors =
     {

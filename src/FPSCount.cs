@@ -24,7 +24,6 @@ public class FPSCount : MonoBehaviour {
 	    // Each frame moves the average 10% toward the new frame time, so at a steady 60 fps it
 	    // settles near 0.0167 s.
 	    deltaTime += (Time.deltaTime - deltaTime) * 0.1f;
-        float msec = deltaTime * 1000.0f;
         float fps = 1.0f / deltaTime;
         int wholeFps = (int) fps;
         fpsText.text = "FPS: " + wholeFps + " RAM: " + SystemInfo.graphicsMemorySize;

@@ -45,7 +45,7 @@ public class spawnerPlayer : spawnerCar
 
 				if (carRenderer != null) {
 						// Falls back to the first list colour unless a branch below sets another.
-						Color carColor = ConstantValues.CAR_COLOR_LIST [0];
+						Color carColor = ConstantValues.CAR_COLOR_LIST [ConstantValues.NULL_COLOR_NUMBER];
 						bool isWhite = false;
 						Texture carDecal = null;
 
